@@ -1,0 +1,33 @@
+using System.Web;
+
+namespace StbVerwaltung.Helper
+{
+    public class GeoLocationHelper
+    {
+        public GoogleGeoLocation.GeoLocation GetLongitudeAndLatidudeByAddress(string country, string city, string street, int streetNumber)
+        {
+            string jsonstring = string.Empty;
+            // Only street number, street and city go into the query; country is not used. Parts
+            // are not URL encoded, so spaces reach the URL as they are.
+            string googleApiUrl = "http://maps.googleapis.com/maps/api/geocode/json?address=" + streetNumber + "+" + street + "+" + city + "&sensor=true_or_false";
+            System.Net.HttpWebRequest apiRequest = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(googleApiUrl);
+            apiRequest.AutomaticDecompression = System.Net.DecompressionMethods.GZip;
+            using (System.Net.HttpWebResponse response = (System.Net.HttpWebResponse)apiRequest.GetResponse())
+            {
+                using (System.IO.Stream stream = response.GetResponseStream())
+                {
+                    using (System.IO.StreamReader sream = new System.IO.StreamReader(stream))
+                    {
+                        jsonstring = sream.ReadToEnd();
+                    }
+                }
+            }
+            // A non-JSON body or a mismatched shape makes Deserialize throw; HTTP errors already
+            // throw from GetResponse.
+            System.Web.Script.Serialization.JavaScriptSerializer serialiser = new System.Web.Script.Serialization.JavaScriptSerializer();
+            GoogleGeoLocation.GeoLocation deserializedResult = serialiser.Deserialize<GoogleGeoLocation.GeoLocation>(jsonstring);
+            return deserializedResult;
+        }
+
+    }
+}
