@@ -31,7 +31,7 @@ namespace StbServiceTool
 
             // A new token is encoded on every call from fixed claims. iat and nbf are constants,
             // not the current time.
-            string token = JWT.JsonWebToken.Encode(stbvrw, secret, JWT.JwtHashAlgorithm.HS512);
+            string token = new JwtEncoder(new JWT.Algorithms.HMACSHA512Algorithm(), new JWT.Serializers.JsonNetSerializer(), new JwtBase64UrlEncoder()).Encode(stbvrw, secret);
             try
             {
                 HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);

@@ -7,7 +7,7 @@ namespace StbServiceTool
     /// Holds the shapes of the JSON documents exchanged with the box. Every type is nested, so code
     /// outside this class names them StbTypes.Relay, StbTypes.ControlProfile and so on.
     /// </summary>
-    class StbTypes
+    public class StbTypes
     {
         /// <summary>
         /// With Newtonsoft's defaults, property names are written out verbatim as JSON keys.

@@ -6,7 +6,7 @@ using System.Windows.Interop;
 using Newtonsoft.Json;
 using System.Security.Cryptography;
 using System.Net.NetworkInformation;
-using StbTypes;
+using static StbServiceTool.StbTypes;
 using System.ServiceModel.Description;
 using StbVerwaltung;
 

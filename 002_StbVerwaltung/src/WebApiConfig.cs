@@ -1,8 +1,6 @@
 using System.Data.SqlClient;
 using System.Net.Http;
 using System.Web.Http;
-using StbVerwaltung.Data.Datenverwaltung;
-using StbVerwaltung.NetComm;
 
 
 namespace StbVerwaltung

@@ -130,13 +130,13 @@ namespace Test
             // ends the loop with success, and later results are not checked.
             foreach (ResultObj resMsg in gmsgList)
             {
-                if(resMsg.globalMsgType == MType.error || resMsg.globalMsgType == MType.warning)
+                if(resMsg.globalMsgType == MType.Error || resMsg.globalMsgType == MType.Warning)
                 {
                     foreach (ResultMessage msg in resMsg.messages)
                     {
                         // An error result that has no error or warning message falls through to
                         // the next result.
-                        if (msg.messageType == MType.error || msg.messageType == MType.warning)
+                        if (msg.messageType == MType.Error || msg.messageType == MType.Warning)
                         {
                             return msg.message;
                         }

@@ -453,11 +453,14 @@ namespace StbVerwaltung.DatenObelisk
                 }
             }
 
-            // Program 0 never receives calendar entries.
+            // Program 0 never receives calendar entries, and an ALWAYS calendar (the DauerEin/Aus
+            // overrides) is no date entry.
             if (pNr > 0)
             {
                 for (int i = 0; i < obeliskControlProfile.calendars.Count; i++)
                 {
+                    if (obeliskControlProfile.calendars[i].calendarType == eCalendarType.ALWAYS.ToString())
+                        continue;
                     cDB db = new cDB();
                     db.GetStbCalendars(obeliskControlProfile.calendars[i]);
                     Db.Add(db);

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using StbVerwaltung.DatenJson;
-using StbVerwaltung.Server;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

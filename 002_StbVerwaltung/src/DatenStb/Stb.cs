@@ -3,6 +3,7 @@ using StbVerwaltung.DatenJson;
 using StbVerwaltung.Data.DatenStb;
 using System.Collections.Generic;
 using StbVerwaltung.Message;
+using LogicalDeviceInfo = StbServiceTool.StbTypes.LogicalDeviceInfo;
 
 namespace StbVerwaltung.DatenStb
 {

@@ -64,7 +64,7 @@ namespace StbVerwaltung.Helper
                     try
                     {
                         // The two exceptions below return null instead of propagating.
-                        tz = TimeZoneInfo.FindSystemTimeZoneById(node.other);
+                        tz = TimeZoneConverter.TZConvert.GetTimeZoneInfo(node.other);
                     }
                     catch (TimeZoneNotFoundException)
                     {

@@ -16,16 +16,16 @@ namespace StbVerwaltung.Message
         public int messageCode { get; set; }
 
         /// <summary>
-        /// UserControlLib.MType für die ValidationArea
+        /// MType für die ValidationArea
         /// </summary>
-        public UserControlLib.MType messageType { get; set; }
+        public MType messageType { get; set; }
 
         public ResultMessage() { }
 
         /// <summary>
         /// Holds a message text, a numeric code and a display type for one outcome.
         /// </summary>
-        public ResultMessage(string _message, int _messageCode, UserControlLib.MType _messageType)
+        public ResultMessage(string _message, int _messageCode, MType _messageType)
         {
             message = _message;
             messageCode = _messageCode;

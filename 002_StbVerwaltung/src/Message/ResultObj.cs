@@ -20,7 +20,7 @@ namespace StbVerwaltung.Message
         public DatenStb.Group device { get; set; }
 
         //Für eine whole message die können pro Thread auftreten.
-        public UserControlLib.MType globalMsgType { get; set; }
+        public MType globalMsgType { get; set; }
 
         public ResultObj() { }
 
@@ -50,9 +50,9 @@ namespace StbVerwaltung.Message
         /// </summary>
         public void AddMessage(ResultMessage _message, Logger.eLoggingType eLogging)
         {
-            if (_message.messageType != UserControlLib.MType.OK)
+            if (_message.messageType != MType.OK)
             {
-                globalMsgType = UserControlLib.MType.Error;
+                globalMsgType = MType.Error;
             }
             // The parameterless constructor leaves messages null, so the list is created on first
             // add.

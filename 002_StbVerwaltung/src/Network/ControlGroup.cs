@@ -43,11 +43,12 @@ namespace StbVerwaltung.Network
                 return retVal;
             }
 
-            // Expansion and JSON conversion run once and the same JData is sent to every box.
+            // Expansion runs once; every box gets its own JData, because SendProgram adds the
+            // override names to its programs.
             cData.Expand();
-            JData jData = new JData(cData);
             for (int i = 0; i < stbGroupList.Count; i++)
             {
+                JData jData = new JData(cData);
                 var contStb = new ControlStb(stbGroupList[i]);
                 var newObj = contStb.SendProgram(jData);
                 retVal.Add(newObj);

@@ -1,22 +1,20 @@
 using StbVerwaltung.Message;
-using StbVerwaltung.Tools.ProgressBarTool;
 using System;
 using System.Collections.Generic;
-using StbVerwaltung.DatenOt2;
 using StbVerwaltung.DatenStb;
 using StbVerwaltung.DatenObelisk;
-using System.Text.RegularExpressions;
 using StbVerwaltung.DatenJson;
-using StbVerwaltung.InfrastrukturLayer;
 using System.Reflection;
 using Newtonsoft.Json;
-using StbVerwaltung.Keys;
 using StbVerwaltung.Data.DatenStb;
 using System.Net.NetworkInformation;
-using StbVerwaltung.Log;
 using StbVerwaltung.Helper.LoggerHelper;
 using StbVerwaltung.Helper;
 using StbVerwaltung.Data.DatenJson;
+using JSignRoot = StbServiceTool.StbTypes.CertificateProfile;
+using JCommProfile = StbServiceTool.StbTypes.CommunicationProfile;
+using JUpdateObelisk = StbVerwaltung.Data.DatenStb.UpdateProfile;
+using LogicalDeviceInfo = StbServiceTool.StbTypes.LogicalDeviceInfo;
 
 namespace StbVerwaltung.Network
 {
@@ -268,8 +266,8 @@ namespace StbVerwaltung.Network
                     {
                         int y = k + 1;
                         // The two override profiles are appended to the caller's program list, so
-                        // the device program includes them next to the regular profiles. The list
-                        // belongs to jData, so every call adds both names again.
+                        // the device program includes them next to the regular profiles. Each box
+                        // gets its own jData, so the names are added once.
                         jData.JKanalList[k].jObeliskControlProgram.obeliskControlProgram.profileNames.Add("Kanal0" + y + "DauerEin");
                         jData.JKanalList[k].jObeliskControlProgram.obeliskControlProgram.profileNames.Add("Kanal0" + y + "DauerAus");
                         string jStr = JsonConvert.SerializeObject(jData.JKanalList[k].jObeliskControlProgram.obeliskControlProgram);

@@ -29,7 +29,7 @@ namespace StbVerwaltung.Network
 
             // The token is signed with HS512 over fixed claims, so every request from this class
             // carries the same claim values.
-            string token = JsonWebToken.Encode(objJSW, key, JwtHashAlgorithm.HS512);
+            string token = new JwtEncoder(new JWT.Algorithms.HMACSHA512Algorithm(), new JWT.Serializers.JsonNetSerializer(), new JwtBase64UrlEncoder()).Encode(objJSW, key);
 
             // A missing or non-numeric setting gives 0, and 0 falls back to 10000 ms.
             int iHttpWebReqTimeOut = Convert.ToInt32(ConfigurationManager.AppSettings["connectionTimeout"]);

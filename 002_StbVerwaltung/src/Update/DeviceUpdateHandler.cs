@@ -10,6 +10,9 @@ using System.Linq;
 using System.Net;
 using Newtonsoft.Json;
 using System.Configuration;
+using JSignRoot = StbServiceTool.StbTypes.CertificateProfile;
+using JCommProfile = StbServiceTool.StbTypes.CommunicationProfile;
+using JUpdateObelisk = StbVerwaltung.Data.DatenStb.UpdateProfile;
 
 namespace StbVerwaltung.Update
 {
