@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Text;
 using System.Threading;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace Tests
@@ -39,7 +40,7 @@ namespace Tests
         {
             using (WebClient client = new WebClient { Encoding = Encoding.UTF8 })
             {
-                return JToken.Parse(client.DownloadString("http://" + Address + ":8090" + path));
+                return JsonConvert.DeserializeObject<JToken>(client.DownloadString("http://" + Address + ":8090" + path), new JsonSerializerSettings { DateParseHandling = DateParseHandling.None });
             }
         }
 
