@@ -46,7 +46,9 @@ namespace StbDevice
         };
         // Laufzeitwerte der logischen Geräte
         static readonly Dictionary<string, int> values = new Dictionary<string, int>();
-        static readonly Dictionary<string, long> hours = new Dictionary<string, long>();
+        // Betriebsstunden bis zum Zeitpunkt in onSince (Uhr des Stb); danach zählt die Zeit, solange value nicht 0 ist
+        static readonly Dictionary<string, double> hours = new Dictionary<string, double>();
+        static readonly Dictionary<string, DateTime> onSince = new Dictionary<string, DateTime>();
 
         static void Main(string[] args)
         {
@@ -194,6 +196,8 @@ namespace StbDevice
                     return NotFound(out reply);
                 }
                 // off: zurück zur Programmsteuerung, hier einfach 0
+                hours[seg[4]] = Hours(seg[4]);
+                onSince[seg[4]] = Clock();
                 values[seg[4]] = seg[5] == "off" ? 0 : int.Parse(seg[5]);
                 reply = DeviceInfo(seg[4]).ToString();
             }
@@ -214,6 +218,7 @@ namespace StbDevice
                     return NotFound(out reply);
                 }
                 hours[seg[3]] = 0;
+                onSince[seg[3]] = Clock();
                 reply = DeviceInfo(seg[3]).ToString();
             }
             else if (collections.ContainsKey(path))
@@ -263,9 +268,21 @@ namespace StbDevice
             return 404;
         }
 
+        static DateTime Clock()
+        {
+            return DateTime.UtcNow + clockOffset;
+        }
+
         static string Now()
         {
-            return (DateTime.UtcNow + clockOffset).ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
+            return Clock().ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
+        }
+
+        static double Hours(string name)
+        {
+            double h = hours.ContainsKey(name) ? hours[name] : 0;
+            int value = values.ContainsKey(name) ? values[name] : 0;
+            return value != 0 && onSince.ContainsKey(name) ? h + (Clock() - onSince[name]).TotalHours : h;
         }
 
         /// <summary>
@@ -276,6 +293,7 @@ namespace StbDevice
             collections[pathDevices].Clear();
             values.Clear();
             hours.Clear();
+            onSince.Clear();
             for (int i = 0; i < relayNames.Length; i++)
             {
                 string name = "Kanal0" + (i + 1);
@@ -317,7 +335,7 @@ namespace StbDevice
             return new JObject
             {
                 { "deviceName", name },
-                { "operatingHours", hours.ContainsKey(name) ? hours[name] : 0 },
+                { "operatingHours", (long)Hours(name) },
                 { "profileName", profileName },
                 { "relays", relays },
                 { "value", value },

@@ -120,6 +120,9 @@ namespace StbVerwaltung.Helper
             epochStart = DateTime.UtcNow;               //Get todays date & time in UTC time zone.          
             // Example: 1,700,000,000 seconds after the epoch gives timeStamp "1700000000".
             long timeStampInSeconds = (epochStart.Ticks - Ticksls) / 10000000;
+            // One report at a time reads, changes and writes the file, so concurrent reports
+            // neither overwrite each other nor mix their writes.
+            lock (_sbSync)
             try
             {
                 if (!File.Exists(pathToDevicesJson))
@@ -130,8 +133,6 @@ namespace StbVerwaltung.Helper
                 }
                 using (StreamReader fp = new StreamReader(pathToDevicesJson))
                 {
-                    // Locks a new local reader object, so this does not keep other requests out.
-                    // Concurrent reports can still overwrite each other.
                     lock (fp)
                     {
                         jsonFromFile = fp.ReadToEnd();
