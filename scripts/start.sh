@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
 # Starts the web service (nginx + mono-fastcgi-server4 in IIS's place) at http://127.0.0.1:8080,
-# the file server for updatefiles at 127.0.0.1:8091, and box stand-ins at 127.0.0.2 and 127.0.0.3.
+# the file server for updatefiles at 127.0.0.1:8091, the geocoder stand-in at 127.0.0.1:8092 and box
+# stand-ins at 127.0.0.2 and 127.0.0.3.
 set -euo pipefail
 cd "$(dirname "$0")/.."
 bash scripts/setup.sh
@@ -21,6 +22,7 @@ CONF
 start() { nohup "$@" >> "$RUN/$1-$$.log" 2>&1 & echo $! >> "$RUN/pids"; }
 start fastcgi-mono-server4 /applications=/:$SITE /socket=tcp:127.0.0.1:9000
 nginx -c "$RUN/nginx.conf"
+start mono stubs/Geocoder/bin/Debug/net48/Geocoder.exe http://127.0.0.1:8092/ 002_StbVerwaltung/assets/js/cities.csv
 for i in 2 3; do
     start mono stubs/StbDevice/bin/Debug/net48/StbDevice.exe 127.0.0.$i STB000000$i http://127.0.0.1:8080; sleep 1
 done

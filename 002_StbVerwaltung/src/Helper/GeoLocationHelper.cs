@@ -9,7 +9,7 @@ namespace StbVerwaltung.Helper
             string jsonstring = string.Empty;
             // Only street number, street and city go into the query; country is not used. Parts
             // are not URL encoded, so spaces reach the URL as they are.
-            string googleApiUrl = "http://maps.googleapis.com/maps/api/geocode/json?address=" + streetNumber + "+" + street + "+" + city + "&sensor=true_or_false";
+            string googleApiUrl = System.Configuration.ConfigurationManager.AppSettings["geocoderAddress"] + "/maps/api/geocode/json?address=" + streetNumber + "+" + street + "+" + city + "&sensor=true_or_false";
             System.Net.HttpWebRequest apiRequest = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(googleApiUrl);
             apiRequest.AutomaticDecompression = System.Net.DecompressionMethods.GZip;
             using (System.Net.HttpWebResponse response = (System.Net.HttpWebResponse)apiRequest.GetResponse())
