@@ -209,8 +209,8 @@ namespace StbVerwaltung.Update
 			JSignRoot signRootJson = null;
 			FileInfo[] fileSignFile = filesDirectory.GetFiles("mtg-sign-r*.json");
 			
-			// FileInfo converts to its name here, so the full path is rebuilt from mainPath.
-			using(var reader = new StreamReader(mainPath + @"\updatefiles\" + fileSignFile[0]))
+			// The full path is rebuilt from mainPath and the file's name.
+			using(var reader = new StreamReader(mainPath + @"\updatefiles\" + fileSignFile[0].Name))
 			{
 				signRootJson = JsonConvert.DeserializeObject<JSignRoot>(reader.ReadToEnd());
 			};
@@ -226,7 +226,7 @@ namespace StbVerwaltung.Update
 			JCommProfile commProfileJson = null;
 			FileInfo[] fileCommFile = filesDirectory.GetFiles("comm-profil*.json");
 			
-			using(var reader = new StreamReader(mainPath + @"\updatefiles\" + fileCommFile[0]))
+			using(var reader = new StreamReader(mainPath + @"\updatefiles\" + fileCommFile[0].Name))
 			{
 				commProfileJson = JsonConvert.DeserializeObject<JCommProfile>(reader.ReadToEnd());
 			};
@@ -243,7 +243,7 @@ namespace StbVerwaltung.Update
 			JUpdateObelisk updateObeliskJson = null;
 			FileInfo[] fileObeliskFile = filesDirectory.GetFiles("update-obelisk*.json");
 			
-			using(var reader = new StreamReader(mainPath + @"\updatefiles\" + fileObeliskFile[0]))
+			using(var reader = new StreamReader(mainPath + @"\updatefiles\" + fileObeliskFile[0].Name))
 			{
 				updateObeliskJson = JsonConvert.DeserializeObject<JUpdateObelisk>(reader.ReadToEnd());
 			};
