@@ -19,6 +19,7 @@ namespace Tests
         {
             string path = Convert.ToBase64String(File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "Sample.OT2")));
             api.PostSendList(new JObject { { "devices", new JArray(box.Node()) }, { "path", path } });
+            api.PostMainStructure(new JObject { { "name", "/" }, { "group", new JArray(box.Node()) } });
         }
 
         public void Dispose()

@@ -51,6 +51,13 @@ namespace Tests
         }
 
         [Fact]
+        public void ConcurrentReportsAreAllKept()
+        {
+            System.Threading.Tasks.Parallel.For(0, 20, i => new StbDataController().PostDeviceDetection(Report("P" + i, "127.0.0.2")));
+            Assert.Equal(20, DevicesJson().Count);
+        }
+
+        [Fact]
         public void WithoutLicenceGetMainDataAddsNoRegisteredBox()
         {
             api.PostDeviceDetection(Report("S1", "127.0.0.2"));
