@@ -98,13 +98,15 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData("2026-12-14T12:00:00Z", "2026-12-14T11:00:00Z")]
-        [InlineData("2026-03-28T12:00:00Z", "2026-03-28T11:00:00Z")]
-        [InlineData("2026-03-29T12:00:00Z", "2026-03-29T10:00:00Z")]
-        public void SetDateTimeTurnsLocalTimeIntoUtcAcrossSummerTime(string local, string utc)
+        [InlineData("Europe/Berlin", "2026-12-14T12:00:00Z", "2026-12-14T11:00:00Z")]
+        [InlineData("Europe/Berlin", "2026-03-28T12:00:00Z", "2026-03-28T11:00:00Z")]
+        [InlineData("Europe/Berlin", "2026-03-29T12:00:00Z", "2026-03-29T10:00:00Z")]
+        [InlineData("America/New_York", "2027-07-01T08:30:00Z", "2027-07-01T12:30:00Z")]
+        public void SetDateTimeTurnsLocalTimeIntoUtcAcrossSummerTime(string zone, string local, string utc)
         {
             JObject node = box.Node();
             node["deviceData"]["systemInformation"] = new JObject { { "systemTime", local } };
+            node["deviceData"]["timezoneConfiguration"]["zoneId"] = zone;
             JObject result = JObject.Parse(api.SetDateTime(new JObject { { "devices", new JArray(node) } }));
             Assert.Equal("Systemzeit erfolgreich gesetzt.", Messages(result)[0]);
             Assert.Equal(utc, (string)box.Get("/testsupport/datetime")["systemDate"]);
