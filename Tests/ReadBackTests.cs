@@ -102,6 +102,7 @@ namespace Tests
         [InlineData("Europe/Berlin", "2026-03-28T12:00:00Z", "2026-03-28T11:00:00Z")]
         [InlineData("Europe/Berlin", "2026-03-29T12:00:00Z", "2026-03-29T10:00:00Z")]
         [InlineData("America/New_York", "2027-07-01T08:30:00Z", "2027-07-01T12:30:00Z")]
+        [InlineData("America/Bahia", "2027-07-01T08:30:00Z", "2027-07-01T11:30:00Z")]
         public void SetDateTimeTurnsLocalTimeIntoUtcAcrossSummerTime(string zone, string local, string utc)
         {
             JObject node = box.Node();

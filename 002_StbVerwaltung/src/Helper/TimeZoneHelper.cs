@@ -56,8 +56,8 @@ namespace StbVerwaltung.Helper
             // The first matching node wins.
             foreach (supplementalDataWindowsZonesMapTimezonesMapZone node in xml.windowsZones.mapTimezones.mapZone)
             {
-                // contains von list<string>! Kommaseparierte Liste von String als ein string
-                if (node.type.Contains(olsonTimeZoneId))
+                // type ist eine Liste als ein string (Leerzeichen-getrennt): erst teilen, dann exakt vergleichen
+                if (node.type.Split(' ').Contains(olsonTimeZoneId))
                 {
                     // timezone für c# Datenformat
                     TimeZoneInfo tz = null;
