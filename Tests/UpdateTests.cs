@@ -32,7 +32,7 @@ namespace Tests
                 File.WriteAllText(Files + "/" + name, "{}");
             }
             string conf = Files + "/../nginx-test.conf";
-            File.WriteAllText(conf, "pid " + Files + "/../nginx-test.pid; error_log stderr; events {} http { access_log off; server { listen 127.0.0.1:8091; root " + Files + "; } }");
+            File.WriteAllText(conf, "user root; pid " + Files + "/../nginx-test.pid; error_log stderr; events {} http { access_log off; server { listen 127.0.0.1:8091; root " + Files + "; } }");
             fileServer = Process.Start(new ProcessStartInfo("nginx", "-c " + conf + " -g \"daemon off;\"") { UseShellExecute = false });
             box.Post("/update/profiles", JObject.Parse("{name:'old-update'}"));
             for (int i = 0; i < 50 && !Answers(); i++)

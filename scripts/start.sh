@@ -23,8 +23,8 @@ start() { nohup "$@" >> "$RUN/$1-$$.log" 2>&1 & echo $! >> "$RUN/pids"; }
 start fastcgi-mono-server4 /applications=/:$SITE /socket=tcp:127.0.0.1:9000
 nginx -c "$RUN/nginx.conf"
 start mono stubs/Geocoder/bin/Debug/net48/Geocoder.exe http://127.0.0.1:8092/ 002_StbVerwaltung/assets/js/cities.csv
+for n in $(seq 30); do curl -sf http://127.0.0.1:8080/api/StbData/getAllCities >/dev/null && break; sleep 1; done
 for i in 2 3; do
     start mono stubs/StbDevice/bin/Debug/net48/StbDevice.exe 127.0.0.$i STB000000$i http://127.0.0.1:8080; sleep 1
 done
-for n in $(seq 30); do curl -sf http://127.0.0.1:8080/api/StbData/getAllCities >/dev/null && break; sleep 1; done
 echo "started: http://127.0.0.1:8080/api/StbData/..."
