@@ -9,9 +9,8 @@ namespace StbServiceTool
     class HttpRequest
     {
         /// <summary>
-        /// Returns the response body. On any failure it shows a message box first. The result is
-        /// null for failed GET or POST outside the notifier path, but "" for notifier URLs and
-        /// other methods, so callers must handle both.
+        /// Returns the response body. On failure the result is null; a failed GET or POST shows a
+        /// message box first.
         /// </summary>
         public string Send(string url, string method, string json)
         {
@@ -40,6 +39,7 @@ namespace StbServiceTool
                 httpWebRequest.Method = method;
                 // 20000 ms = 20 s, applied separately to GetRequestStream and GetResponse.
                 httpWebRequest.Timeout = 20000;
+                httpWebRequest.Headers.Add("Authorization", "Bearer " + token);
 
                 // Only POST writes a body; for any other method the json argument is ignored.
                 if (httpWebRequest.Method == "POST")
@@ -62,8 +62,9 @@ namespace StbServiceTool
             }
             catch (Exception)
             {
-                // A failing notifier request gets its own message and leaves responseString as ""
-                // rather than null.
+                // Every failed request returns null, so it is not taken for an empty reply. A
+                // failing notifier request gets its own message.
+                responseString = null;
                 if (url.IndexOf(@"/obelisk/control/notifier") != -1)
                 {
                     if (method == "GET")
