@@ -87,7 +87,8 @@ namespace Tests
         public void ABoxThatDoesNotAnswerEndsInErrorMessages()
         {
             JObject node = JObject.Parse("{device:true,deviceData:{IpAdress:'127.0.0.98',SerialNumber:'S98',relaysStatusTarget:[1,1,1,1],logicalDevicesInfo:[{deviceName:'Kanal01'},{deviceName:'Kanal02'}]}}");
-            foreach (string answer in new[] { api.SetDeviceRelayValue(Request(node, 0)), api.ResetOperatingHours(Request(node, 0)), api.LoadLogicalDeviceInformation(node) })
+            foreach (string answer in new[] { api.SetDeviceRelayValue(Request(node, 0)), api.ResetOperatingHours(Request(node, 0)), api.LoadLogicalDeviceInformation(node),
+                api.LoadOt2ContentFromDevice(node) })
             {
                 Assert.Equal(3, (int)JObject.Parse(answer)["globalMsgType"]);
             }

@@ -48,6 +48,12 @@ namespace Tests
             Assert.Single(devices);
             Assert.InRange((long)devices[0]["timeStamp"], now, now + 5);
             Assert.Equal("127.0.0.9", (string)devices[0]["interfaces"][1]["addresses"][0]);
+            // a report whose eth0 has no address (no link) still renews the time
+            devices[0]["timeStamp"] = "1";
+            File.WriteAllText(AppDomain.CurrentDomain.BaseDirectory + "devices.json", new JObject { { "devices", devices } }.ToString());
+            api.PostDeviceDetection(JObject.Parse("{serialNo:'S1',interfaces:[{name:'lo',addresses:['127.0.0.1']},{name:'eth0',addresses:[]}],relays:[]}"));
+            Assert.InRange((long)DevicesJson()[0]["timeStamp"], now, now + 5);
+            Assert.Equal("127.0.0.9", (string)DevicesJson()[0]["interfaces"][1]["addresses"][0]);
         }
 
         [Fact]

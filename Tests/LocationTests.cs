@@ -43,13 +43,15 @@ namespace Tests
             Assert.StartsWith("country,city,latitude,longitude", api.GetAllCities());
         }
 
-        [Fact]
-        public void FoundAddressIsSavedWithTheDevice()
+        [Theory]
+        [InlineData("Unter 12", "Unter", "12")]
+        [InlineData("Unter den Linden 12a", "Unter den Linden", "12a")]
+        public void FoundAddressIsSavedWithTheDevice(string streetAndNumber, string street, string number)
         {
-            JObject device = SetLocation("Berlin", "Unter 12");
-            Assert.Equal("12", (string)device["deviceData"]["Address"]["StreetNo"]);
+            JObject device = SetLocation("Berlin", streetAndNumber);
+            Assert.Equal(number, (string)device["deviceData"]["Address"]["StreetNo"]);
             JToken address = JObject.Parse(File.ReadAllText(Project))["group"][0]["deviceData"]["Address"];
-            Assert.Equal(new[] { "Germany", "Berlin", "Unter", "12" }, new[] { (string)address["Country"], (string)address["City"], (string)address["Street"], (string)address["StreetNo"] });
+            Assert.Equal(new[] { "Germany", "Berlin", street, number }, new[] { (string)address["Country"], (string)address["City"], (string)address["Street"], (string)address["StreetNo"] });
         }
 
         [Theory]

@@ -41,6 +41,16 @@ namespace Tests
             Assert.Equal(cDB.TypOstern, again.Kanal[2].Prog[3].Db[0].Typ);
         }
 
+        [Fact]
+        public void FavouritesBehindAnEmptySlotAreWritten()
+        {
+            List<string> lines = Sample();
+            lines.AddRange(new[] { "[DataF0]", "Na=Berlin", "[DataF2]", "Na=Wien", "La=1637" });
+            cData again = Read(Read(lines).SetOT2().Split(new[] { "\r\n" }, StringSplitOptions.None).ToList());
+            Assert.Equal(new[] { "Berlin", "", "Wien" }, again.Fav.favorit.Take(3).Select(f => f.stadt.name));
+            Assert.Equal(1637, again.Fav.favorit[2].stadt.laenge);
+        }
+
         [Theory]
         [InlineData("Name=OBELISK top2", "Name=Fremd", "Unbekannte Daten")]
         [InlineData("Error=0", "Error=1", "")]

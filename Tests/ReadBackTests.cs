@@ -15,10 +15,10 @@ namespace Tests
     {
         readonly StbDataController api = new StbDataController();
         readonly Box box = new Box("127.0.0.12", "S12");
+        static readonly string zones = AppDomain.CurrentDomain.BaseDirectory + "Helper/TimeZone/windowsZones.xml";
 
         public ReadBackTests()
         {
-            string zones = AppDomain.CurrentDomain.BaseDirectory + "Helper/TimeZone/windowsZones.xml";
             Directory.CreateDirectory(Path.GetDirectoryName(zones));
             File.Copy(Box.Root + "/002_StbVerwaltung/Helper/TimeZone/windowsZones.xml", zones, true);
             api.PostMainStructure(new JObject { { "name", "/" }, { "group", new JArray(box.Node()) } });
@@ -72,6 +72,8 @@ namespace Tests
             // test.sh drops ICMP echo to 127.0.0.99
             JObject silent = JObject.Parse(api.LoadDeviceData(JObject.Parse("{device:true,deviceData:{IpAdress:'127.0.0.99',SerialNumber:'S99'}}")));
             Assert.Equal(new[] { "Gerät nicht erreichbar." }, Messages(silent));
+            box.Post("/obelisk/control/info", JObject.Parse("{Filename:{}}"));
+            Assert.Equal(3, (int)JObject.Parse(api.LoadDeviceData(box.Node()))["globalMsgType"]);
         }
 
         [Fact]
@@ -108,7 +110,12 @@ namespace Tests
             JObject node = box.Node();
             node["deviceData"]["systemInformation"] = new JObject { { "systemTime", local } };
             node["deviceData"]["timezoneConfiguration"]["zoneId"] = zone;
-            JObject result = JObject.Parse(api.SetDateTime(new JObject { { "devices", new JArray(node) } }));
+            JObject result;
+            // another request reads the zone file at the same time
+            using (new FileStream(zones, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                result = JObject.Parse(api.SetDateTime(new JObject { { "devices", new JArray(node) } }));
+            }
             Assert.Equal("Systemzeit erfolgreich gesetzt.", Messages(result)[0]);
             Assert.Equal(utc, (string)box.Get("/testsupport/datetime")["systemDate"]);
             Assert.Equal(utc, api.GetDateTime("S12"));

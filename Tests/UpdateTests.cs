@@ -74,6 +74,15 @@ namespace Tests
             Assert.Equal("UPDATE", (string)box.Get("/config/communication/update-comm")["purpose"]);
         }
 
+        [Fact]
+        public void AFileServerThatDoesNotAnswerStopsTheUpdate()
+        {
+            Process.Start("nginx", "-c " + Files + "/../nginx-test.conf -s stop").WaitForExit();
+            fileServer.WaitForExit();
+            Assert.StartsWith("Update abgebrochen!", UpdateDevices().Single());
+            Assert.Equal(new[] { "old-update" }, UpdateProfiles());
+        }
+
         [Theory]
         [InlineData("stb/stb-kernel-1.deb", null)]
         [InlineData("comm-profile.json", "comm-profile-2.json")]

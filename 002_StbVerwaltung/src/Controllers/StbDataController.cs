@@ -171,6 +171,7 @@ namespace StbVerwaltung.Controllers
             ResultObj resResetOps = controlStb.ResetOperatingHours(selectedDevice.deviceData.logicalDevicesInfo[selectedChannelIndex].deviceName);
 
             ResultObj resSystemDevices = controlStb.GetSystemDevices();
+            resSystemDevices.AddMessageToExisting(resResetOps, resSystemDevices);
 
             JavaScriptSerializer serialize = new JavaScriptSerializer();
 
@@ -396,6 +397,7 @@ namespace StbVerwaltung.Controllers
 
             System.Threading.Thread.Sleep(500);
             ResultObj resSystemDevices = controlStb.GetSystemDevices();
+            resSystemDevices.AddMessageToExisting(resRelaisStatus, resSystemDevices);
 
             JavaScriptSerializer serialize = new JavaScriptSerializer();
 
@@ -481,10 +483,11 @@ namespace StbVerwaltung.Controllers
                     {
                         device.deviceData.Address.Country = country;
                         device.deviceData.Address.City = city;
-                        device.deviceData.Address.Street = arr[0];
-                        device.deviceData.Address.StreetNo = arr[1];
+                        // The last word is the house number (e.g. "12a"), the words before it the street.
+                        device.deviceData.Address.Street = string.Join(" ", arr, 0, arr.Length - 1);
+                        device.deviceData.Address.StreetNo = arr[arr.Length - 1];
 
-                        location = geoLocationHelper.GetLongitudeAndLatidudeByAddress(device.deviceData.Address.Country, device.deviceData.Address.City, device.deviceData.Address.Street, Convert.ToInt32(device.deviceData.Address.StreetNo));
+                        location = geoLocationHelper.GetLongitudeAndLatidudeByAddress(device.deviceData.Address.Country, device.deviceData.Address.City, device.deviceData.Address.Street, device.deviceData.Address.StreetNo);
                         
                     }
                 }
@@ -502,9 +505,9 @@ namespace StbVerwaltung.Controllers
 
                 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                resultObj.AddMessage(new ResultMessage("No repsonse from google", 0, MType.Error), Logger.eLoggingType.ERROR);
+                resultObj.AddMessage(new ResultMessage(ex.Message, 0, MType.Error), Logger.eLoggingType.ERROR);
                 return resultSerializer.Serialize(resultObj);
             }
         }
@@ -573,7 +576,7 @@ namespace StbVerwaltung.Controllers
 
             JObeliskControlInfo obControlInfoResult = new JObeliskControlInfo(group.deviceData.obeliskControlInfo);
 
-            resultObj = controlStb.SetObeliskControlInfo(obControlInfoResult.Json);
+            resultObj.AddMessageToExisting(controlStb.SetObeliskControlInfo(obControlInfoResult.Json), resultObj);
 
             JavaScriptSerializer serialize = new JavaScriptSerializer();
 

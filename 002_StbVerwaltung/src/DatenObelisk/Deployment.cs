@@ -201,12 +201,12 @@ namespace StbVerwaltung.DatenObelisk
                 Int32 i = 0;
                 for (; i < (svalue.Length - 1); i++)
                 {
-                    eeBuffer[adr + i] = (byte)svalue[i];
+                    eeBuffer[adr + i] = (byte)(svalue[i] & 127);
                 }
                 i = svalue.Length - 1;
-                // The last character carries bit 7 as its end marker, so only 7-bit characters
-                // survive. Example: "AB" is stored as 0x41, 0xC2. An empty string writes nothing,
-                // and GetString then reads whatever is already at adr.
+                // The last character carries bit 7 as its end marker, so only the low 7 bits of
+                // each character are kept. Example: "AB" is stored as 0x41, 0xC2. An empty string
+                // writes nothing, and GetString then reads whatever is already at adr.
                 eeBuffer[adr + i] = (byte)(svalue[i] | 0x80);//hier wird im letzten Zeichen das Endebit gesetzt
             }
         }

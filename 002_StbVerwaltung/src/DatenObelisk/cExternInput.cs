@@ -156,8 +156,9 @@ namespace StbVerwaltung.DatenObelisk
                     if (funktionTaster == efTimer)
                     {
                         timerZeit.Min = zeitMin;
-                        // Flags are only ever set here and never cleared. A cleared bit leaves the
-                        // earlier value of zustand or nachschaltbar in place.
+                        // Bit 7 of the hour byte holds the flag; a cleared bit clears zustand or
+                        // nachschaltbar.
+                        zustand = 0;
                         if ((zeitStd & 128) > 0)
                         {
                             zustand = 1;
@@ -168,6 +169,7 @@ namespace StbVerwaltung.DatenObelisk
                     else if (funktionTaster == efTreppenlicht)
                     {
                         treppenlichtZeit.Min = zeitMin;
+                        nachschaltbar = 0;
                         if ((zeitStd & 128) > 0)
                         {
                             nachschaltbar = 1;

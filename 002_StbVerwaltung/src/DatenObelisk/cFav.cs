@@ -59,16 +59,18 @@ namespace StbVerwaltung.DatenObelisk
 
 
         /// <summary>
-        /// Only the first GetAnzFav slots are written. This assumes the named favourites come
-        /// first, because an empty slot in the middle would stop later ones from being written.
+        /// Only named slots are written, each under its own section; ReadOT2 gives the missing
+        /// ones an empty name again.
         /// </summary>
         public void WriteOT2(cFileOT2 fileOT2, cKonfig konfig)
         {
             if (konfig.UhrTypT(24))
             {
                 string s1;
-                for (int i = 0; i < GetAnzFav(); i++)
+                for (int i = 0; i < FavMax; i++)
                 {
+                    if (favorit[i].stadt.name.Length == 0)
+                        continue;
                     s1 = GetNameFav(i);
                     fileOT2.WriteString(s1, "Na", favorit[i].stadt.name);
                     fileOT2.WriteInteger(s1, "La", favorit[i].stadt.laenge);
@@ -101,13 +103,15 @@ namespace StbVerwaltung.DatenObelisk
 
         /// <summary>
         /// Layout: a header, then a table of 6 bytes per city, then the names. k starts just after
-        /// the table. Example: with 3 cities the first name is at offset 8 + 18 = 26.
+        /// the table. Example: with 3 cities the first name is at offset 8 + 18 = 26. Empty slots
+        /// are skipped, so table entry i holds the i-th named favourite.
         /// </summary>
         public void SetEep(cEep eeprom, cKonfig konfig)
         {
             if (konfig.ObeliskTyp(4) || konfig.ObeliskTyp(7))
             {
                 int k;
+                int n = -1;
                 int nofStadt;
                 string s1;
 
@@ -120,19 +124,23 @@ namespace StbVerwaltung.DatenObelisk
                 eeprom.SetByte(adrEep + OffsFavVersion, (int)0);
                 for (int i = 0; i < nofStadt; i++)
                 {
+                    do
+                    {
+                        n++;
+                    } while (favorit[n].stadt.name.Length == 0);
                     // Each table entry starts with the offset of its name, taken from the start of
                     // the block.
                     eeprom.SetWord(adrEep + OffsFavoritStadt + i * LenFavoritStadt, (int)k);
-                    eeprom.SetWord(adrEep + OffsFavoritStadt + (i * LenFavoritStadt) + OffsFavoritLaenge, (int)favorit[i].stadt.laenge);
-                    eeprom.SetByte(adrEep + OffsFavoritStadt + (i * LenFavoritStadt) + OffsFavoritBreite, (int)favorit[i].stadt.breite);
-                    eeprom.SetByte(adrEep + OffsFavoritStadt + (i * LenFavoritStadt) + OffsFavoritZeitZone, (int)favorit[i].stadt.zeitZone);
-                    s1 = favorit[i].stadt.name;
+                    eeprom.SetWord(adrEep + OffsFavoritStadt + (i * LenFavoritStadt) + OffsFavoritLaenge, (int)favorit[n].stadt.laenge);
+                    eeprom.SetByte(adrEep + OffsFavoritStadt + (i * LenFavoritStadt) + OffsFavoritBreite, (int)favorit[n].stadt.breite);
+                    eeprom.SetByte(adrEep + OffsFavoritStadt + (i * LenFavoritStadt) + OffsFavoritZeitZone, (int)favorit[n].stadt.zeitZone);
+                    s1 = favorit[n].stadt.name;
                     // The name is written one byte per character, and bit 7 is set on the last
-                    // character to mark its end. Because of this an empty name would throw an
-                    // exception, and characters above 127 do not fit.
+                    // character to mark its end. Only the low 7 bits of the other characters are
+                    // kept, so a character above 127 cannot end the name early.
                     for (int j = 0; j < s1.Length - 1; j++)
                     {
-                        eeprom.SetByte(adrEep + k, (int)s1[j]);
+                        eeprom.SetByte(adrEep + k, (int)(s1[j] & 127));
                         k++;
                     }
                     eeprom.SetByte(adrEep + k, (int)(s1[s1.Length - 1] | 128));
@@ -157,15 +165,19 @@ namespace StbVerwaltung.DatenObelisk
                 }
                 for (int i = 0; i < nofStadt; i++)
                 {
-                    // Only the low byte of the name offset is read, which limits the offset to
-                    // 255.
-                    offsStadt = eeprom.GetByte(adrEep + OffsFavoritStadt + i * LenFavoritStadt);
+                    // The name offset is a word, as SetEep writes it.
+                    offsStadt = eeprom.GetWord(adrEep + OffsFavoritStadt + i * LenFavoritStadt);
                     // The casts restore signs: longitude as a signed 16-bit value, latitude as a
                     // signed byte.
                     favorit[i].stadt.laenge = (short)(eeprom.GetWord(adrEep + OffsFavoritStadt + (i * LenFavoritStadt) + OffsFavoritLaenge));
                     favorit[i].stadt.breite = (sbyte)(eeprom.GetByte(adrEep + OffsFavoritStadt + (i * LenFavoritStadt) + OffsFavoritBreite));
                     favorit[i].stadt.zeitZone = (int)(eeprom.GetByte(adrEep + OffsFavoritStadt + (i * LenFavoritStadt) + OffsFavoritZeitZone));
                     favorit[i].stadt.name = eeprom.GetString(adrEep + offsStadt);
+                }
+                // Slots the device does not hold are cleared.
+                for (int i = nofStadt; i < FavMax; i++)
+                {
+                    favorit[i] = new cFavorit();
                 }
 
             }

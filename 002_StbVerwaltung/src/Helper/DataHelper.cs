@@ -213,8 +213,8 @@ namespace StbVerwaltung.Helper
                 {
                     IPAddress deviceIpAddress;
                     // Only the first address of eth0 is taken, and only an IPv4 address other than
-                    // loopback. An interface with an empty address list throws here.
-                    if (device.name == "eth0" && IPAddress.TryParse(device.addresses[0], out deviceIpAddress) && deviceIpAddress.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork && deviceIpAddress.ToString() != "127.0.0.1")
+                    // loopback. An interface with an empty address list is skipped.
+                    if (device.name == "eth0" && device.addresses.Count > 0 && IPAddress.TryParse(device.addresses[0], out deviceIpAddress) && deviceIpAddress.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork && deviceIpAddress.ToString() != "127.0.0.1")
                     {
                         // The displayed address is read from interfaces[1].addresses[0], so the
                         // eth0 address is copied into that slot. At least two interfaces are

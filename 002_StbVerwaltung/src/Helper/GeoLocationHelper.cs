@@ -4,7 +4,7 @@ namespace StbVerwaltung.Helper
 {
     public class GeoLocationHelper
     {
-        public GoogleGeoLocation.GeoLocation GetLongitudeAndLatidudeByAddress(string country, string city, string street, int streetNumber)
+        public GoogleGeoLocation.GeoLocation GetLongitudeAndLatidudeByAddress(string country, string city, string street, string streetNumber)
         {
             string jsonstring = string.Empty;
             // Only street number, street and city go into the query; country is not used. Parts

@@ -105,7 +105,7 @@ namespace StbVerwaltung.Helper
 
         /// <summary>
         /// Upserts one report: sets the time to now in Unix seconds, updates the eth0 address of a
-        /// known serial or appends a new entry. Errors are logged and true is always returned.
+        /// known serial or appends a new entry. Errors are logged and give false.
         /// </summary>
         public bool AddDeviceToJsonIfNotExist(StbInfoMessage _stbInfoFromNotifier)
         {
@@ -161,7 +161,7 @@ namespace StbVerwaltung.Helper
                             foreach (Interface interf in _newDeviceInformation.interfaces)
                             {
                                 System.Net.IPAddress deviceIp;
-                                if (interf.name == "eth0" && System.Net.IPAddress.TryParse(interf.addresses[0], out deviceIp) && deviceIp.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork && deviceIp.ToString() != "127.0.0.1")
+                                if (interf.name == "eth0" && interf.addresses.Count > 0 && System.Net.IPAddress.TryParse(interf.addresses[0], out deviceIp) && deviceIp.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork && deviceIp.ToString() != "127.0.0.1")
                                 {
                                     // Same slot rule as RefreshDevicesStatus: interfaces[1] shows
                                     // the eth0 address.
@@ -198,6 +198,7 @@ namespace StbVerwaltung.Helper
                     var source = ex.TargetSite;
                     var exceptionMessage = ex.Message;
                     Logger.LogMessage("TargetFunction: " + source + " | ExceptionMsg: " + exceptionMessage, Logger.eLoggingType.ERROR);
+                    return false;
                 }
 
             }
@@ -206,6 +207,7 @@ namespace StbVerwaltung.Helper
                 var source = ex.TargetSite;
                 var exceptionMessage = ex.Message;
                 Logger.LogMessage("TargetFunction: " + source + " | ExceptionMsg: " + exceptionMessage, Logger.eLoggingType.ERROR);
+                return false;
             }
 
 

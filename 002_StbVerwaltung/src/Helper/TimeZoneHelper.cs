@@ -28,8 +28,9 @@ namespace StbVerwaltung.Helper
                 try
                 {
                     // Relative to the application base directory, so the XML file must be deployed
-                    // under Helper\TimeZone.
-                    using (Stream reader = new FileStream(AppDomain.CurrentDomain.BaseDirectory + "Helper\\TimeZone\\windowsZones.xml", FileMode.Open))
+                    // under Helper\TimeZone. Opened for reading only, so a read-only site or a
+                    // concurrent load does not block it.
+                    using (Stream reader = new FileStream(AppDomain.CurrentDomain.BaseDirectory + "Helper\\TimeZone\\windowsZones.xml", FileMode.Open, FileAccess.Read))
                     {
                         xml = (ZoneTzid)serializer.Deserialize(reader);
                     }

@@ -194,9 +194,9 @@ namespace StbVerwaltung.Message
         //Opent das LogFile
         private static void OpenLogFile(string filePathName)
         {
-            // append is false, so reopening the same day's file overwrites it; the encoding is
-            // UTF-16.
-            logFile = new StreamWriter(filePathName, false, Encoding.Unicode);
+            // append is true, so reopening the same day's file (e.g. after a restart) keeps its
+            // earlier entries; the encoding is UTF-16.
+            logFile = new StreamWriter(filePathName, true, Encoding.Unicode);
             logFile.AutoFlush = true;
         }
 

@@ -62,7 +62,7 @@ namespace StbVerwaltung.Network
                 jOICInfo.Filename = "";
                 jOICInfo.VersionOt2 = "";
                 jOICInfo.ConvertObjectToString(jOICInfo);
-                SetObeliskControlInfo(jOICInfo.ConvertObjectToString(jOICInfo));
+                response.AddMessageToExisting(SetObeliskControlInfo(jOICInfo.ConvertObjectToString(jOICInfo)), response);
             }
             catch (Exception ex)
             {
@@ -348,17 +348,16 @@ namespace StbVerwaltung.Network
             
            
 
-            JObeliskControlInfo jObeliskControlInfo = new JObeliskControlInfo(pDevice.GetObeliskControlInfo(url));
-
             cData csvObj = new cData();
             try
             {
+                JObeliskControlInfo jObeliskControlInfo = new JObeliskControlInfo(pDevice.GetObeliskControlInfo(url));
                 csvObj.SetDevice(Convert.ToInt32(jObeliskControlInfo.Device));
             }
             catch (Exception ex)
             {
-                // On a bad or missing device number the response is replaced by one with source
-                // OT2 and no group, and reading stops before any profile is read.
+                // On an unreadable info or a bad or missing device number the response is replaced
+                // by one with source OT2 and no group, and reading stops before any profile is read.
                 response = new ResultObj(SourceType.OT2);
                 response.AddMessage(new ResultMessage(ex.Message, 0, MType.Error), Logger.eLoggingType.ERROR);
                 Logger.LogMessage("Exception in class: " + this.GetType().Name + " in Methode: " + LoggerHelper.GetCurrentMethod() + " | Message: " + ex.Message, Logger.eLoggingType.DEBUG);
@@ -854,6 +853,8 @@ namespace StbVerwaltung.Network
             try
             {
                 obeliskControlInfo = pDevice.GetObeliskControlInfo(url);
+                // An unreadable info reply becomes an error message like a failed request.
+                jObeliskControlInto = new JObeliskControlInfo(obeliskControlInfo);
             }
             catch (Exception ex)
             {
@@ -861,9 +862,6 @@ namespace StbVerwaltung.Network
                 Logger.LogMessage("Exception in class: " + this.GetType().Name + " in Methode: " + LoggerHelper.GetCurrentMethod() + " | Message: " + ex.Message, Logger.eLoggingType.DEBUG);
                 return response;
             }
-            // Parsing happens outside the catch, so an unreadable info reply throws to the caller
-            // instead of becoming an error message.
-            jObeliskControlInto = new JObeliskControlInfo(obeliskControlInfo);
 
             response.device.deviceData.obeliskControlInfo = jObeliskControlInto;
             response.AddMessage(new ResultMessage("ObeliskControlInfo erfolgreich ausgelesen.", 0, MType.OK), Logger.eLoggingType.INFO);

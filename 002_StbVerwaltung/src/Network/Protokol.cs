@@ -208,6 +208,7 @@ namespace StbVerwaltung.Network
                 iPingTO = 2000;
             }
             PingReply reply = pingSender.Send(host, iPingTO, buffer);
+            pingSender.Dispose();
             if (reply.Status == IPStatus.Success)
             {
                 return true;

@@ -58,7 +58,7 @@ namespace StbVerwaltung.Update
 				
 				// Certificate goes before the profiles, which are pushed in this order after it.
 				currentResultObj = ctrStb.SetCertificate(signFile);
-				resultObj.AddMessage(currentResultObj.messages[0], Logger.eLoggingType.ERROR);
+				resultObj.AddMessage(currentResultObj.messages[0], Logger.eLoggingType.INFO);
 				
 				// Device data is taken from the certificate step's result.
 				resultObj.device = currentResultObj.device;
@@ -178,25 +178,32 @@ namespace StbVerwaltung.Update
 		}
 		
 		/// <summary>
-		/// Sends a HEAD request so the file is not downloaded. A 404 or other error status makes
-		/// GetResponse throw instead of returning false.
+		/// Sends a HEAD request so the file is not downloaded. A 404, another error status or an
+		/// unreachable file server gives false.
 		/// </summary>
 		public bool checkFileOnFileServer(string url)
 		{
 			WebRequest request = WebRequest.Create(url);;
 			request.Method = "HEAD";
 			
-			using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+			try
 			{
-				// Compares the status text, not the numeric code.
-				if (response.StatusDescription == "OK")
+				using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
 				{
-					return true;
+					// Compares the status text, not the numeric code.
+					if (response.StatusDescription == "OK")
+					{
+						return true;
+					}
+					else
+					{
+						return false;
+					}
 				}
-				else
-				{
-					return false;
-				}
+			}
+			catch (WebException)
+			{
+				return false;
 			}
 		}
 		
