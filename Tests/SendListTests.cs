@@ -61,10 +61,13 @@ namespace Tests
 
         static string RunTest(string args)
         {
-            Process p = Process.Start(new ProcessStartInfo("mono", Box.Root + "/003_Test/bin/Debug/net48/Test.exe " + args)
+            ProcessStartInfo start = new ProcessStartInfo("mono", Box.Root + "/003_Test/bin/Debug/net48/Test.exe " + args)
             {
                 UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardInput = true
-            });
+            };
+            // a German desktop: comma as decimal separator
+            start.EnvironmentVariables["LANG"] = "de_DE.UTF-8";
+            Process p = Process.Start(start);
             p.StandardInput.WriteLine();
             string output = p.StandardOutput.ReadToEnd();
             p.WaitForExit();
@@ -78,6 +81,7 @@ namespace Tests
             {
                 Assert.Contains("+++0+++", RunTest("Sample.OT2 " + Base64(l => l) + " S9 13.40 52.52 Europe/Berlin"));
                 Assert.Equal("Sample.OT2", (string)box.Get("/obelisk/control/info")["Filename"]);
+                Assert.Equal(52.52, (double)box.Get("/config/timezone")["latitude"]);
                 string foreign = RunTest("Sample.OT2 " + Base64(l => l == "Name=OBELISK top2" ? "Name=Fremd" : l) + " S9 13.40 52.52 Europe/Berlin");
                 Assert.Contains("Unbekannte Daten in der Datei", foreign);
                 Assert.Contains("+++3+++", foreign);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -113,10 +114,11 @@ namespace Test
             } else
             {
                 prog.deviceData.timezoneConfiguration = new StbVerwaltung.Data.DatenStb.TimezoneConfiguration();
-                // Double.Parse uses the current culture and throws FormatException on text it
-                // cannot parse. That exception is not caught here.
-                prog.deviceData.timezoneConfiguration.longitude = Double.Parse(longitude);
-                prog.deviceData.timezoneConfiguration.latitude = Double.Parse(latitude);
+                // The coordinates are read with a dot as decimal separator whatever the culture.
+                // Double.Parse throws FormatException on text it cannot parse. That exception is
+                // not caught here.
+                prog.deviceData.timezoneConfiguration.longitude = Double.Parse(longitude, CultureInfo.InvariantCulture);
+                prog.deviceData.timezoneConfiguration.latitude = Double.Parse(latitude, CultureInfo.InvariantCulture);
                 prog.deviceData.timezoneConfiguration.zoneId = zoneId;
             }
             lastGroups.Add(prog);
