@@ -73,7 +73,7 @@ namespace StbVerwaltung.DatenObelisk
         private Int32 adrChecksumDaten;
         private Int32 adrChecksumProg;
         private Int32 adrEinstellungenEnde;
-        private byte[] buf = new byte[10];
+        private byte[] buf = new byte[LenSZ];
         public cEep()
         {
             ClearBuffer();
@@ -93,28 +93,26 @@ namespace StbVerwaltung.DatenObelisk
         {
             // Sums every byte from the start of the program area through its end offset, so the
             // checksum byte stored just after that end is not part of its own sum.
-            return GetCS((Int32)EepAdrTJProgramme, (Int32)(EepAdrTJProgramme + OffsTJProgrammeEnde));
+            return GetCS(EepAdrTJProgramme, EepAdrTJProgramme + OffsTJProgrammeEnde);
         }
 
         private byte GetCSEinstellungen()
         {
-            return GetCS((Int32)adrOption, (Int32)adrEinstellungenEnde);
+            return GetCS(adrOption, adrEinstellungenEnde);
         }
 
         //berechnet die Checksumme mit dem Index Ergebnis
         private byte GetChecksumDaten()
         {
-            byte ergebnis = GetCSEinstellungen();
             // Stores the one's complement of the byte sum. Example: if the bytes add up to 0x3C,
             // the stored value is 0xC3, so the sum plus the checksum gives 0xFF.
-            return (byte)(255 - ergebnis);
+            return (byte)(255 - GetCSEinstellungen());
         }
 
         //berechnet die Checksumme mit dem Index Ergebnis
         private byte GetChecksumProg()
         {
-            byte ergebnis = GetCSProg();
-           return (byte)(255 - ergebnis);
+            return (byte)(255 - GetCSProg());
         }
 
         //berechnet die Checksumme in der Obeliskvar
@@ -122,8 +120,7 @@ namespace StbVerwaltung.DatenObelisk
         {
             // Covers only the header bytes from the identifier to the device byte, not the
             // checksum byte itself.
-            byte ergebnis = GetCS(AdrKennung, AdrChksumObeliskvar - 1);
-            return (byte)(255 - ergebnis);
+            return (byte)(255 - GetCS(AdrKennung, AdrChksumObeliskvar - 1));
         }
 
         //setzt die Checksummen für Daten und Programm im Datenarray
@@ -214,11 +211,11 @@ namespace StbVerwaltung.DatenObelisk
         //hier kann ein Programm im Datenarray als Adresse 0 bis Anzahl Schaltbefehle geschrieben werden
         private void PutSchaltbefehlAdr(Int32 adr)
         {
-            for (Int32 i = 0; i < 10; i++)
+            for (Int32 i = 0; i < LenSZ; i++)
             {
                 // Each switching command is a fixed 10-byte record, placed at adrProg + adr * 10.
                 // Example: record 3 starts at 2937 + 30 = 2967.
-                eeBuffer[adrProg + adr * 10 + i] = buf[i];
+                eeBuffer[adrProg + adr * LenSZ + i] = buf[i];
             }
             lastSBAdr = adr;
         }
@@ -234,8 +231,8 @@ namespace StbVerwaltung.DatenObelisk
         {
             // Writing 0xFFFF into the next-address word of the last record ends the chain.
             // GetNextSchaltbefehl stops when it reads back this value, which equals Leer.
-            eeBuffer[adrProg + lastSBAdr * 10 + SbAdrNext] = 255; //Endkz. setzen
-            eeBuffer[adrProg + lastSBAdr * 10 + SbAdrNext + 1] = 255;
+            eeBuffer[adrProg + lastSBAdr * LenSZ + SbAdrNext] = 255; //Endkz. setzen
+            eeBuffer[adrProg + lastSBAdr * LenSZ + SbAdrNext + 1] = 255;
         }
 
         //ein Programmstart wird im Datenarray erzeugt
@@ -346,9 +343,9 @@ namespace StbVerwaltung.DatenObelisk
                 result = false;
             else
             {
-                for (Int32 i = 0; i < 10; i++)
+                for (Int32 i = 0; i < LenSZ; i++)
                 {
-                    buf[i] = eeBuffer[adrProg + nextSBAdr * 10 + i];
+                    buf[i] = eeBuffer[adrProg + nextSBAdr * LenSZ + i];
                 }
                 // The next-address word is little-endian, low byte at SbAdrNext.
                 nextSBAdr = GetBufWord(SbAdrNext);
@@ -382,17 +379,17 @@ namespace StbVerwaltung.DatenObelisk
         public void SetAdressen()
         {
             //Adressen innerhalb des Eepromarrays fuer den Datensatz
-            adrProg = (Int32)(EepAdrTJProgramme + OffsTJProg);
+            adrProg = EepAdrTJProgramme + OffsTJProg;
 
-            adrProgramme = (Int32)EepAdrTJProgramme;
-            adrEinstellungen = (Int32)EepAdrTJEinstellungen;
+            adrProgramme = EepAdrTJProgramme;
+            adrEinstellungen = EepAdrTJEinstellungen;
 
             // The settings checksum at 2815 lies just past the checked range 10 to 2814. The
             // header bytes 5 to 9 therefore sit outside it and have their own checksum.
-            adrChecksumDaten = (Int32)(OffsTJCSEinstellungen);
-            adrChecksumProg = (Int32)(EepAdrTJProgramme + OffsTJCSProg);
-            adrOption = (Int32)OffsTJOptionen;
-            adrEinstellungenEnde = (Int32)(OffsTJEinstellungenEnde);
+            adrChecksumDaten = OffsTJCSEinstellungen;
+            adrChecksumProg = EepAdrTJProgramme + OffsTJCSProg;
+            adrOption = OffsTJOptionen;
+            adrEinstellungenEnde = OffsTJEinstellungenEnde;
         }
 
         //den ProgObeliskvar setzen
@@ -688,7 +685,7 @@ namespace StbVerwaltung.DatenObelisk
         {
             familie = eFamilie.Nix;
             // The order decides which family wins if an index appears in more than one table. As
-            // the shown loops stand, only STB can result.
+            // the loops stand, only STB can result.
             if (CheckDeviceTR(index) > 0)
                 familie = eFamilie.TERMINA;
             else if (CheckDeviceLU(index) > 0)

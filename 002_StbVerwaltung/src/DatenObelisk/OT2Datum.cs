@@ -47,20 +47,17 @@ namespace StbVerwaltung.DatenObelisk
         /// </summary>
         public void OADateToDatum(int OADateVar)
         {
-            DateTime date = DateTime.FromOADate(OADateVar);
-            DateToDatum(date);
+            DateToDatum(DateTime.FromOADate(OADateVar));
         }
 
         public DateTime ToDateTime()
         {
-            DateTime dateTime = new DateTime(Jahr, Monat, Tag, 0, 0, 0);
-            return dateTime;
+            return new DateTime(Jahr, Monat, Tag, 0, 0, 0);
         }
 
         public int ToOADate()
         {
-            DateTime date = new DateTime(Jahr, Monat, Tag);
-            return (int)date.ToOADate();
+            return (int)new DateTime(Jahr, Monat, Tag).ToOADate();
         }
 
         /// <summary>
@@ -123,8 +120,7 @@ namespace StbVerwaltung.DatenObelisk
 
         public DateTime ToDateTime()
         {
-            DateTime dateTime = new DateTime(Datum.Jahr, Datum.Monat, Datum.Tag, Zeit.Std, Zeit.Min, Zeit.Sek);
-            return dateTime;
+            return new DateTime(Datum.Jahr, Datum.Monat, Datum.Tag, Zeit.Std, Zeit.Min, Zeit.Sek);
         }
     }
 }

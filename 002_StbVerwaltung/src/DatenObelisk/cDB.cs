@@ -85,14 +85,14 @@ namespace StbVerwaltung.DatenObelisk
             start.Jj.DatumToDatum(start.Termin.Datum);
             // Jj keeps day and month only, with the year pinned to 2016, a leap year, so 29
             // February stays valid.
-            start.Jj.Jahr = 2016;
+            start.Jj.Jahr = cDatum.DefaultSchaltjahr;
 
             // This default makes the end one step after the start for the Easter offset, the same
             // as for the date one line below and the Cny value at the end of the constructor.
             ende.Ostern++;
             ende.Termin.Datum.DateToDatum(now.AddDays(1));
             ende.Jj.DatumToDatum(ende.Termin.Datum);
-            ende.Jj.Jahr = 2016;
+            ende.Jj.Jahr = cDatum.DefaultSchaltjahr;
 
             woRegel.tag = 1;
             woRegel.wochentag = 1;
@@ -111,8 +111,8 @@ namespace StbVerwaltung.DatenObelisk
             Typ = (byte)ini.ReadInteger(s1, "Ty", Typ);
             bool jj = ini.ReadBool(s1, "Jj", false);
             // The file has no type 100; a fixed type together with "Jj" means a yearly date.
-            if ((Typ == 0) & jj)
-                Typ = (int) TypFixJJ;
+            if ((Typ == TypFix) & jj)
+                Typ = TypFixJJ;
 
             Start.Termin.Datum.OADateToDatum(ini.ReadInteger(s1, "Sd", Start.Termin.Datum.ToOADate()));
             Start.Termin.Zeit.SekToZeit(ini.ReadInteger(s1, "St", Start.Termin.Zeit.ToSek()));
@@ -126,9 +126,9 @@ namespace StbVerwaltung.DatenObelisk
 
             // Jj is derived from the dates just read, so this has to come after reading Sd and Ed.
             Start.Jj.DatumToDatum(Start.Termin.Datum);
-            Start.Jj.Jahr = 2016;
+            Start.Jj.Jahr = cDatum.DefaultSchaltjahr;
             Ende.Jj.DatumToDatum(Ende.Termin.Datum);
-            Ende.Jj.Jahr = 2016;
+            Ende.Jj.Jahr = cDatum.DefaultSchaltjahr;
 
             Dauer = ini.ReadInteger(s1, "Dd", Dauer);
             Wiederholung = ini.ReadInteger(s1, "Dw", Wiederholung);
@@ -141,16 +141,16 @@ namespace StbVerwaltung.DatenObelisk
         {
             if (Typ == TypFixJJ)
             {
-                fileOT2.WriteInteger(s1, "Ty", (int)0);
+                fileOT2.WriteInteger(s1, "Ty", TypFix);
                 fileOT2.WriteBool(s1, "Jj", true);
                 // The dates are set in place before they are written, so a yearly entry always
                 // writes its dates with the year 2016.
-                Start.Termin.Datum.Jahr = (int) 2016;
-                Ende.Termin.Datum.Jahr = (int)2016;
+                Start.Termin.Datum.Jahr = cDatum.DefaultSchaltjahr;
+                Ende.Termin.Datum.Jahr = cDatum.DefaultSchaltjahr;
             }
             else
             {
-                fileOT2.WriteInteger(s1, "Ty", (int)Typ);
+                fileOT2.WriteInteger(s1, "Ty", Typ);
                 fileOT2.WriteBool(s1, "Jj", false);
             }
             fileOT2.WriteInteger(s1, "Sd", Start.Termin.Datum.ToOADate());
@@ -176,7 +176,7 @@ namespace StbVerwaltung.DatenObelisk
         /// </summary>
         int DatumFixToSZ(cDatum datum)
         {
-            return (datum.Jahr - 2000) * 512 +
+            return (datum.Jahr - cDatum.AbsJahr) * 512 +
                 datum.Monat * 32 +
                 datum.Tag;
         }
@@ -196,19 +196,19 @@ namespace StbVerwaltung.DatenObelisk
         {
             // The offset in days goes in the low bits with no mask, so a value of 512 or more
             // would change the type tag.
-            return (int)102 * 512 +
+            return 102 * 512 +
                 tage;
         }
 
         int DatumCNYToSZ(int tage)
         {
-            return (int)104 * 512 +
+            return 104 * 512 +
                 tage;
         }
 
         int WoRegelToSZ(cWoRegel value)
         {
-            return (int) 101 * 512 +
+            return 101 * 512 +
                 value.monat * 32 +
                 value.tag;
         }
@@ -220,33 +220,33 @@ namespace StbVerwaltung.DatenObelisk
         public void SetEep(cEep eeprom, int prNr)
         {
             eeprom.SetAdrNext();
-            eeprom.SetBufByte(2, prNr);
+            eeprom.SetBufByte(cEep.SbAdrProg, prNr);
             // 11 is the record kind for a date range. The series case changes it to 12.
-            eeprom.SetBufByte(3, (int)11);
+            eeprom.SetBufByte(cEep.SbAdrCode, cEep.SbDatBer);
             eeprom.SetBufByte(8, Start.Termin.Zeit.Std);
             eeprom.SetBufByte(9, Ende.Termin.Zeit.Std);
             switch (Typ)
             {
-                case (int)TypFix:
+                case TypFix:
                     eeprom.SetBufWord(4, DatumFixToSZ(Start.Termin.Datum));
                     eeprom.SetBufWord(6, DatumFixToSZ(Ende.Termin.Datum));
                     break;
-                case (int)TypOstern:
+                case TypOstern:
                     eeprom.SetBufWord(4, DatumOsternToSZ(Start.Ostern));
                     eeprom.SetBufWord(6, DatumOsternToSZ(Ende.Ostern));
                     break;
-                case (int)TypCNY:
+                case TypCNY:
                     eeprom.SetBufWord(4, DatumCNYToSZ(Start.Cny));
                     eeprom.SetBufWord(6, DatumCNYToSZ(Ende.Cny));
                     break;
-                case (int)TypFixJJ:
+                case TypFixJJ:
                     eeprom.SetBufWord(4, DatumFixJJToSZ(Start.Jj));
                     eeprom.SetBufWord(6, DatumFixJJToSZ(Ende.Jj));
                     break;
-                case (int)TypSerie:
+                case TypSerie:
                     // A series stores its end as a count of days from the start in one byte, byte
                     // 7, not as an end date.
-                    eeprom.SetBufByte(3, 12);
+                    eeprom.SetBufByte(cEep.SbAdrCode, cEep.SbSerie);
                     eeprom.SetBufWord(4, DatumFixToSZ(Start.Termin.Datum));
                     eeprom.SetBufByte(6, Wiederholung);
                     eeprom.SetBufByte(7, Start.Termin.Datum.GetDiffTage(Ende.Termin.Datum));
@@ -270,7 +270,7 @@ namespace StbVerwaltung.DatenObelisk
         {
             return new cDatum
             {
-                Jahr = (w >> 9) + 2000,
+                Jahr = (w >> 9) + cDatum.AbsJahr,
                 Monat = (w >> 5) & 0x0F,
                 Tag = w & 0x1F
             };
@@ -281,11 +281,11 @@ namespace StbVerwaltung.DatenObelisk
         /// </summary>
         public void GetEep(cEep eeprom)
         {
-            int prTyp = eeprom.GetBufByte(3);
+            int prTyp = eeprom.GetBufByte(cEep.SbAdrCode);
             cDatum d1;
             switch (prTyp)
             {
-                case 11:
+                case cEep.SbDatBer:
                     d1 = GetDatum(eeprom.GetBufWord(4));
                     if (d1.Jahr == 2102)
                     {
@@ -312,8 +312,7 @@ namespace StbVerwaltung.DatenObelisk
                         WoRegel.monat = d1.Monat;
                         // Byte 7 holds a weekday in the device form. It is turned back into the
                         // first matching weekday number.
-                        cWeek w1 = new cWeek(eeprom.GetBufByte(7));
-                        WoRegel.wochentag = w1.ToFirstWoTagNr();
+                        WoRegel.wochentag = new cWeek(eeprom.GetBufByte(7)).ToFirstWoTagNr();
                         Start.Termin.Zeit.Std = eeprom.GetBufByte(8);
                         Dauer = eeprom.GetBufByte(9);
                     }
@@ -349,7 +348,7 @@ namespace StbVerwaltung.DatenObelisk
                         }
                     }
                     break;
-                case 12:
+                case cEep.SbSerie:
                     d1 = GetDatum(eeprom.GetBufWord(4));
                     Typ = TypSerie;
                     Start.Termin.Datum.Monat = d1.Monat;
@@ -403,23 +402,19 @@ namespace StbVerwaltung.DatenObelisk
         /// </summary>
         public int PrioDB()
         {
-            // This local constant hides the class constant of the same name and has the same
-            // value.
-            const int TypFixJJ = (int)100;
-
             int result;
             switch (Typ)
             {
-                case (int)TypFix:
+                case TypFix:
                     result = 2;
                     break;
-                case (int)TypFixJJ:
+                case TypFixJJ:
                     result = 3;
                     break;
-                case (int)TypOstern:
+                case TypOstern:
                     result = 5;
                     break;
-                case (int)TypCNY:
+                case TypCNY:
                     result = 6;
                     break;
                 case TypSerie:

@@ -25,11 +25,11 @@ namespace StbVerwaltung.DatenObelisk
         cLocation location = new cLocation();
         cFav fav = new cFav();
         AstroTab astroTab = new AstroTab();
-        cKanal[] kanal = new cKanal[9];
+        cKanal[] kanal = new cKanal[cKanal.KanalMax + 1];
 
         public cData()
         {
-            for (int i = 0; i <= 8; i++)
+            for (int i = 0; i <= cKanal.KanalMax; i++)
             {
                 kanal[i] = new cKanal(i);
             }
@@ -97,8 +97,8 @@ namespace StbVerwaltung.DatenObelisk
             uint i;
             string section;
             int w;
-            eErrorData sReturn = eErrorData.Ok;
-            bool b;
+            eErrorData result = eErrorData.Ok;
+            bool fehler;
 
             cIniFile ini = new cIniFile(ot2StringList);
             string vOL = ini.ReadString("Ident", "VersionOBL", "1");
@@ -106,21 +106,21 @@ namespace StbVerwaltung.DatenObelisk
             string Name = ini.ReadString("Ident", "Name", "");
             string company = ini.ReadString("Ident", "Company", "");
             // A missing error flag counts as an error, so files without it are rejected.
-            b = ini.ReadBool("Info", "Error", true);
+            fehler = ini.ReadBool("Info", "Error", true);
             if ((Name != "OBELISK top2") || (company != "Zalriza"))
             {
-                sReturn = eErrorData.FileIndex;
+                result = eErrorData.FileIndex;
             }
-            else if (b)
+            else if (fehler)
             {
-                sReturn = eErrorData.FileError;
+                result = eErrorData.FileError;
             }
             else
             {
                 w = ini.ReadInteger("Ident", "Device", -1);
                 if (!konfig.CheckDevice(w))
                 {
-                    sReturn = eErrorData.FileDevice;
+                    result = eErrorData.FileDevice;
                 }
                 else
                 {
@@ -136,7 +136,7 @@ namespace StbVerwaltung.DatenObelisk
                     Setting.ReadOT2(ini, konfig);
                 }
             }
-            return sReturn;
+            return result;
         }
 
         /// <summary>

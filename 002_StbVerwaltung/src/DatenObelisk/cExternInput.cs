@@ -39,8 +39,7 @@ namespace StbVerwaltung.DatenObelisk
         const int OffsManuellNext = 13;
 
         /// <summary>
-        /// The constructor argument order is not shown. ToSek and SekToZeit keep both times as
-        /// seconds in the file.
+        /// ToSek and SekToZeit keep both times as seconds in the file.
         /// </summary>
         public cZeit timerZeit = new cZeit(0, 1, 0);
         public cZeit treppenlichtZeit = new cZeit(0, 1, 0);

@@ -49,9 +49,9 @@ namespace StbVerwaltung.DatenObelisk
                 {
                     s1 = GetNameFav(i);
                     favorit[i].stadt.name = ini.ReadString(s1, "Na", "");
-                    favorit[i].stadt.laenge = (int)ini.ReadInteger(s1, "La", 0);
-                    favorit[i].stadt.breite = (int)ini.ReadInteger(s1, "Br", 0);
-                    favorit[i].stadt.zeitZone = (int)ini.ReadInteger(s1, "Zz", 12);
+                    favorit[i].stadt.laenge = ini.ReadInteger(s1, "La", 0);
+                    favorit[i].stadt.breite = ini.ReadInteger(s1, "Br", 0);
+                    favorit[i].stadt.zeitZone = ini.ReadInteger(s1, "Zz", 12);
                 }
             }
 
@@ -116,12 +116,12 @@ namespace StbVerwaltung.DatenObelisk
                 string s1;
 
                 nofStadt = GetAnzFav();
-                k = OffsFavoritStadt + (LenFavoritStadt * (int)nofStadt);
+                k = OffsFavoritStadt + (LenFavoritStadt * nofStadt);
 
-                eeprom.SetWord(adrEep + OffsFavAnzStadt, (int)nofStadt);
-                eeprom.SetWord(adrEep + OffsFavOffsStadt, (int)OffsFavoritStadt);
-                eeprom.SetByte(adrEep + OffsFavZeichensatz, (int)1);
-                eeprom.SetByte(adrEep + OffsFavVersion, (int)0);
+                eeprom.SetWord(adrEep + OffsFavAnzStadt, nofStadt);
+                eeprom.SetWord(adrEep + OffsFavOffsStadt, OffsFavoritStadt);
+                eeprom.SetByte(adrEep + OffsFavZeichensatz, 1);
+                eeprom.SetByte(adrEep + OffsFavVersion, 0);
                 for (int i = 0; i < nofStadt; i++)
                 {
                     do
@@ -130,20 +130,20 @@ namespace StbVerwaltung.DatenObelisk
                     } while (favorit[n].stadt.name.Length == 0);
                     // Each table entry starts with the offset of its name, taken from the start of
                     // the block.
-                    eeprom.SetWord(adrEep + OffsFavoritStadt + i * LenFavoritStadt, (int)k);
-                    eeprom.SetWord(adrEep + OffsFavoritStadt + (i * LenFavoritStadt) + OffsFavoritLaenge, (int)favorit[n].stadt.laenge);
-                    eeprom.SetByte(adrEep + OffsFavoritStadt + (i * LenFavoritStadt) + OffsFavoritBreite, (int)favorit[n].stadt.breite);
-                    eeprom.SetByte(adrEep + OffsFavoritStadt + (i * LenFavoritStadt) + OffsFavoritZeitZone, (int)favorit[n].stadt.zeitZone);
+                    eeprom.SetWord(adrEep + OffsFavoritStadt + i * LenFavoritStadt, k);
+                    eeprom.SetWord(adrEep + OffsFavoritStadt + (i * LenFavoritStadt) + OffsFavoritLaenge, favorit[n].stadt.laenge);
+                    eeprom.SetByte(adrEep + OffsFavoritStadt + (i * LenFavoritStadt) + OffsFavoritBreite, favorit[n].stadt.breite);
+                    eeprom.SetByte(adrEep + OffsFavoritStadt + (i * LenFavoritStadt) + OffsFavoritZeitZone, favorit[n].stadt.zeitZone);
                     s1 = favorit[n].stadt.name;
                     // The name is written one byte per character, and bit 7 is set on the last
                     // character to mark its end. Only the low 7 bits of the other characters are
                     // kept, so a character above 127 cannot end the name early.
                     for (int j = 0; j < s1.Length - 1; j++)
                     {
-                        eeprom.SetByte(adrEep + k, (int)(s1[j] & 127));
+                        eeprom.SetByte(adrEep + k, s1[j] & 127);
                         k++;
                     }
-                    eeprom.SetByte(adrEep + k, (int)(s1[s1.Length - 1] | 128));
+                    eeprom.SetByte(adrEep + k, s1[s1.Length - 1] | 128);
                     k++;
                 }
             }
@@ -171,7 +171,7 @@ namespace StbVerwaltung.DatenObelisk
                     // signed byte.
                     favorit[i].stadt.laenge = (short)(eeprom.GetWord(adrEep + OffsFavoritStadt + (i * LenFavoritStadt) + OffsFavoritLaenge));
                     favorit[i].stadt.breite = (sbyte)(eeprom.GetByte(adrEep + OffsFavoritStadt + (i * LenFavoritStadt) + OffsFavoritBreite));
-                    favorit[i].stadt.zeitZone = (int)(eeprom.GetByte(adrEep + OffsFavoritStadt + (i * LenFavoritStadt) + OffsFavoritZeitZone));
+                    favorit[i].stadt.zeitZone = eeprom.GetByte(adrEep + OffsFavoritStadt + (i * LenFavoritStadt) + OffsFavoritZeitZone);
                     favorit[i].stadt.name = eeprom.GetString(adrEep + offsStadt);
                 }
                 // Slots the device does not hold are cleared.

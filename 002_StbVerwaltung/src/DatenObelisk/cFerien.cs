@@ -94,11 +94,11 @@ namespace StbVerwaltung.DatenObelisk
             // Unlike GetEep, this method writes the bytes without checking the device type.
             eeprom.SetByte(adrEep + OffsFerienStartTag + offsFerien, start.Datum.Tag);
             eeprom.SetByte(adrEep + OffsFerienStartMonat + offsFerien, start.Datum.Monat);
-            eeprom.SetByte(adrEep + OffsFerienStartJahr + offsFerien, start.Datum.Jahr - 2000);
+            eeprom.SetByte(adrEep + OffsFerienStartJahr + offsFerien, start.Datum.Jahr - cDatum.AbsJahr);
             eeprom.SetByte(adrEep + OffsFerienStartStd + offsFerien, start.Zeit.Std); ;
             eeprom.SetByte(adrEep + OffsFerienEndeTag + offsFerien, ende.Datum.Tag);
             eeprom.SetByte(adrEep + OffsFerienEndeMonat + offsFerien, ende.Datum.Monat);
-            eeprom.SetByte(adrEep + OffsFerienEndeJahr + offsFerien, ende.Datum.Jahr - 2000);
+            eeprom.SetByte(adrEep + OffsFerienEndeJahr + offsFerien, ende.Datum.Jahr - cDatum.AbsJahr);
             eeprom.SetByte(adrEep + OffsFerienEndeStd + offsFerien, ende.Zeit.Std); ;
             eeprom.SetByte(adrEep + OffsFerienFunktion + offsFerien, funktion);
         }
@@ -109,11 +109,11 @@ namespace StbVerwaltung.DatenObelisk
             {
                 start.Datum.Tag = eeprom.GetByte(adrEep + OffsFerienStartTag + offsFerien);
                 start.Datum.Monat = eeprom.GetByte(adrEep + OffsFerienStartMonat + offsFerien);
-                start.Datum.Jahr = eeprom.GetByte(adrEep + OffsFerienStartJahr + offsFerien) + 2000;
+                start.Datum.Jahr = eeprom.GetByte(adrEep + OffsFerienStartJahr + offsFerien) + cDatum.AbsJahr;
                 start.Zeit.Std = eeprom.GetByte(adrEep + OffsFerienStartStd + offsFerien);
                 ende.Datum.Tag = eeprom.GetByte(adrEep + OffsFerienEndeTag + offsFerien);
                 ende.Datum.Monat = eeprom.GetByte(adrEep + OffsFerienEndeMonat + offsFerien);
-                ende.Datum.Jahr = eeprom.GetByte(adrEep + OffsFerienEndeJahr + offsFerien) + 2000;
+                ende.Datum.Jahr = eeprom.GetByte(adrEep + OffsFerienEndeJahr + offsFerien) + cDatum.AbsJahr;
                 ende.Zeit.Std = eeprom.GetByte(adrEep + OffsFerienEndeStd + offsFerien);
                 funktion = eeprom.GetByte(adrEep + OffsFerienFunktion + offsFerien);
             }

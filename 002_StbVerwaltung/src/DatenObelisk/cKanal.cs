@@ -184,7 +184,7 @@ namespace StbVerwaltung.DatenObelisk
         public void ReadOT2(cIniFile ini, cKonfig konfig)
         {
             string name;
-            if (konfig.UhrTypP(4096) == true)
+            if (konfig.UhrTypP((int)cDefinition.tUhrTyp.KanalFunktion) == true)
             {
                 name = GetNameK();
                 KanalFunktion = ini.ReadInteger(name, "Kf", KanalFunktion);
@@ -354,7 +354,7 @@ namespace StbVerwaltung.DatenObelisk
             {
                 // Buffer byte 2 selects the program. It must be below 18, or the index is out of
                 // range.
-                int p = eeprom.GetBufByte(2);
+                int p = eeprom.GetBufByte(cEep.SbAdrProg);
                 Prog[p].GetEep(eeprom);
             }
             eeprom.SetLastAdrLeer();

@@ -260,8 +260,8 @@ namespace StbVerwaltung.DatenObelisk
                     }
                     else if (Db[e].Typ == Db[e + 1].Typ)
                     {
-                        if ((Db[e].Typ == 0) ||
-                            (Db[e].Typ == 2))
+                        if ((Db[e].Typ == cDB.TypFix) ||
+                            (Db[e].Typ == cDB.TypSerie))
                         {
                             if (Db[e].Start.Termin.ToDateTime() > Db[e + 1].Start.Termin.ToDateTime())
                             {
@@ -269,7 +269,7 @@ namespace StbVerwaltung.DatenObelisk
                                 change = false;
                             }
                         }
-                        else if (Db[e].Typ == 100)
+                        else if (Db[e].Typ == cDB.TypFixJJ)
                         {
                             if ((Db[e].Start.Jj.ToDateTime() > Db[e + 1].Start.Jj.ToDateTime()) ||
                                 ((Db[e].Start.Jj.ToDateTime() == Db[e + 1].Start.Jj.ToDateTime()) &&
@@ -279,7 +279,7 @@ namespace StbVerwaltung.DatenObelisk
                                 change = false;
                             }
                         }
-                        else if (Db[e].Typ == 1)
+                        else if (Db[e].Typ == cDB.TypOstern)
                         {
                             if ((Db[e].Start.Ostern > Db[e + 1].Start.Ostern) ||
                                 ((Db[e].Start.Ostern == Db[e + 1].Start.Ostern) &&
@@ -289,7 +289,7 @@ namespace StbVerwaltung.DatenObelisk
                                 change = false;
                             }
                         }
-                        else if (Db[e].Typ == 4)
+                        else if (Db[e].Typ == cDB.TypCNY)
                         {
                             if ((Db[e].Start.Cny > Db[e + 1].Start.Cny) ||
                                 ((Db[e].Start.Cny == Db[e + 1].Start.Cny) &&
@@ -299,7 +299,7 @@ namespace StbVerwaltung.DatenObelisk
                                 change = false;
                             }
                         }
-                        else if (Db[e].Typ == 3)
+                        else if (Db[e].Typ == cDB.TypWochenregel)
                         {
                             if ((Db[e].WoRegel.tag > Db[e + 1].WoRegel.tag) ||
                                 ((Db[e].WoRegel.tag == Db[e + 1].WoRegel.tag) &&
@@ -324,7 +324,7 @@ namespace StbVerwaltung.DatenObelisk
                     if ((Db[e].Typ == Db[e + t].Typ) &&
                         (Db[e].Start.Termin.Zeit.Std == Db[e + t].Start.Termin.Zeit.Std))
                     {
-                        if (Db[e].Typ == 3)
+                        if (Db[e].Typ == cDB.TypWochenregel)
                         {
                             if ((Db[e].WoRegel.tag == Db[e + t].WoRegel.tag) &&
                                 (Db[e].WoRegel.wochentag == Db[e + t].WoRegel.wochentag) &&
@@ -337,7 +337,7 @@ namespace StbVerwaltung.DatenObelisk
                         }
                         else if (Db[e].Ende.Termin.Zeit.Std == Db[e + t].Ende.Termin.Zeit.Std)
                         {
-                            if (Db[e].Typ == 0)
+                            if (Db[e].Typ == cDB.TypFix)
                             {
                                 if ((Db[e].Start.Termin.Datum.ToDateTime() == Db[e + t].Start.Termin.Datum.ToDateTime()) &&
                                     (Db[e].Ende.Termin.Datum.ToDateTime() == Db[e + t].Ende.Termin.Datum.ToDateTime()))
@@ -346,7 +346,7 @@ namespace StbVerwaltung.DatenObelisk
                                     change = false;
                                 }
                             }
-                            else if (Db[e].Typ == 100)
+                            else if (Db[e].Typ == cDB.TypFixJJ)
                             {
                                 if ((Db[e].Start.Jj.ToDateTime() == Db[e + t].Start.Jj.ToDateTime()) &&
                                     (Db[e].Ende.Jj.ToDateTime() == Db[e + t].Ende.Jj.ToDateTime()))
@@ -355,7 +355,7 @@ namespace StbVerwaltung.DatenObelisk
                                     change = false;
                                 }
                             }
-                            else if (Db[e].Typ == 1)
+                            else if (Db[e].Typ == cDB.TypOstern)
                             {
                                 if ((Db[e].Start.Ostern == Db[e + t].Start.Ostern) &&
                                     (Db[e].Ende.Ostern == Db[e + t].Ende.Ostern))
@@ -364,7 +364,7 @@ namespace StbVerwaltung.DatenObelisk
                                     change = false;
                                 }
                             }
-                            else if (Db[e].Typ == 4)
+                            else if (Db[e].Typ == cDB.TypCNY)
                             {
                                 if ((Db[e].Start.Cny == Db[e + t].Start.Cny) &&
                                     (Db[e].Ende.Cny == Db[e + t].Ende.Cny))
@@ -373,7 +373,7 @@ namespace StbVerwaltung.DatenObelisk
                                     change = false;
                                 }
                             }
-                            else if (Db[e].Typ == 2)
+                            else if (Db[e].Typ == cDB.TypSerie)
                             {
                                 if ((Db[e].Start.Termin.Datum.ToDateTime() == Db[e + t].Start.Termin.Datum.ToDateTime()) &&
                                     (Db[e].Ende.Termin.Datum.ToDateTime() == Db[e + t].Ende.Termin.Datum.ToDateTime()) &&
@@ -414,20 +414,20 @@ namespace StbVerwaltung.DatenObelisk
         {
             // Buffer byte 3 selects the kind. Values 4, 5, 6 and 8 become switching times, and 11
             // and 12 become date entries. Any other value is skipped.
-            int prioDB = eeprom.GetBufByte(3);
-            switch (prioDB)
+            int prTyp = eeprom.GetBufByte(cEep.SbAdrCode);
+            switch (prTyp)
             {
-                case 4:
-                case 5:
-                case 6:
-                case 8:
+                case cEep.SbZyklus:
+                case cEep.SbImpuls:
+                case cEep.SbSchaltz:
+                case cEep.SbFixSZ:
                     cSZ sz = new cSZ();
                     sz.GetEep(eeprom);
                     Sz.Add(sz);
                     break;
 
-                case 11:
-                case 12:
+                case cEep.SbDatBer:
+                case cEep.SbSerie:
                     cDB db = new cDB();
                     db.GetEep(eeprom);
                     Db.Add(db);
