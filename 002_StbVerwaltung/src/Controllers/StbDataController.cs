@@ -59,7 +59,7 @@ namespace StbVerwaltung.Controllers
             Logger.LogMessage("Load new dvices.", Logger.eLoggingType.INFO);
             var serializer = new JavaScriptSerializer();
             Group group = new Group();
-            group = serializer.Deserialize<Group>(((JToken)json).ToString());
+            group = serializer.Deserialize<Group>(json.ToString());
 
             DataHelper _dataHelper = new DataHelper();
 
@@ -126,7 +126,7 @@ namespace StbVerwaltung.Controllers
             Group group = new Group();
             ResultMessage resultData = new ResultMessage();
 
-            group = serializer.Deserialize<Group>(((JToken)json).ToString());
+            group = serializer.Deserialize<Group>(json.ToString());
             DataHelper helper = new DataHelper();
 
             resultData = helper.SaveData(group);
@@ -181,18 +181,18 @@ namespace StbVerwaltung.Controllers
         [ActionName("loadOt2ContentFromDevice")]
         public string LoadOt2ContentFromDevice(JObject json)
         {
-            ResultObj _OT2Devices = new ResultObj();
+            ResultObj resultObj = new ResultObj();
 
             JavaScriptSerializer serializer = new JavaScriptSerializer();
-            Group group = serializer.Deserialize<Group>(((JToken)json).ToString());
+            Group group = serializer.Deserialize<Group>(json.ToString());
 
             ControlStb groupDeviceCtrl = new ControlStb(group);
 
-            _OT2Devices =  groupDeviceCtrl.GetProgram();
+            resultObj =  groupDeviceCtrl.GetProgram();
 
             JavaScriptSerializer serialize = new JavaScriptSerializer();
 
-            return serialize.Serialize(_OT2Devices);
+            return serialize.Serialize(resultObj);
         }
 
         [ActionName("deviceDetection")]
@@ -202,7 +202,7 @@ namespace StbVerwaltung.Controllers
 
             JavaScriptSerializer serializer = new JavaScriptSerializer();
 
-            var data = (StbInfoMessage)Newtonsoft.Json.JsonConvert.DeserializeObject(((JToken)json).ToString(), typeof(StbInfoMessage));
+            var data = (StbInfoMessage)Newtonsoft.Json.JsonConvert.DeserializeObject(json.ToString(), typeof(StbInfoMessage));
          
             Logger.LogMessage("Folgendes Gerät wurde erfolgreich registriert: " + data.serialNo , Logger.eLoggingType.INFO);
 
@@ -254,7 +254,7 @@ namespace StbVerwaltung.Controllers
             var serializer = new JavaScriptSerializer();
             Group device = new Group();
             Group rootGroup = new Group();
-            device = serializer.Deserialize<Group>(((JToken)json).ToString());
+            device = serializer.Deserialize<Group>(json.ToString());
             DataHelper _datahelper = new DataHelper();
 
             // IMPORTANT
@@ -295,7 +295,7 @@ namespace StbVerwaltung.Controllers
             var serializer = new JavaScriptSerializer();
             ResultMessage resultData = new ResultMessage();
 
-            Group group = serializer.Deserialize<Group>(((JToken)json).ToString());          
+            Group group = serializer.Deserialize<Group>(json.ToString());          
             DataHelper datahelper = new DataHelper();
             datahelper.LoadData();
             datahelper.RefreshDeviceInformationInProjectJson(group);
@@ -310,7 +310,7 @@ namespace StbVerwaltung.Controllers
             var serializer = new JavaScriptSerializer();
             ResultObj resultObj = new ResultObj();
 
-            Group group = serializer.Deserialize<Group>(((JToken)json).ToString());
+            Group group = serializer.Deserialize<Group>(json.ToString());
             DataHelper datahelper = new DataHelper();
             resultObj = new ResultObj();
 
@@ -333,7 +333,7 @@ namespace StbVerwaltung.Controllers
             var serializer = new JavaScriptSerializer();
             ResultObj resultObj = new ResultObj();
 
-            Group group = serializer.Deserialize<Group>(((JToken)json).ToString());
+            Group group = serializer.Deserialize<Group>(json.ToString());
             DataHelper datahelper = new DataHelper();
             resultObj = new ResultObj();
 
@@ -356,7 +356,7 @@ namespace StbVerwaltung.Controllers
             var serializer = new JavaScriptSerializer();
             List<ResultObj> resultObjs = new List<ResultObj>();
 
-            Group group = serializer.Deserialize<Group>(((JToken)json).ToString());
+            Group group = serializer.Deserialize<Group>(json.ToString());
             DataHelper datahelper = new DataHelper();
             ResultObj resultObj;
             ControlStb controlStb = new ControlStb(group);
@@ -559,7 +559,7 @@ namespace StbVerwaltung.Controllers
         public string SetTimezone(JObject json)
         {
             var serializer = new JavaScriptSerializer();
-            Group group = serializer.Deserialize<Group>(((JToken)json).ToString());
+            Group group = serializer.Deserialize<Group>(json.ToString());
 
             DataHelper _datahelper = new DataHelper();
             ResultObj resultObj;
@@ -587,7 +587,7 @@ namespace StbVerwaltung.Controllers
         public string SetServiceIntervall(JObject json)
         {
             var serializer = new JavaScriptSerializer();
-            Group group = serializer.Deserialize<Group>(((JToken)json).ToString());
+            Group group = serializer.Deserialize<Group>(json.ToString());
 
             DataHelper _datahelper = new DataHelper();
             ResultObj resultObj;
@@ -606,7 +606,7 @@ namespace StbVerwaltung.Controllers
         public string SetOffset(JObject json)
         {
             var serializer = new JavaScriptSerializer();
-            Group group = serializer.Deserialize<Group>(((JToken)json).ToString());
+            Group group = serializer.Deserialize<Group>(json.ToString());
 
             DataHelper _datahelper = new DataHelper();
             ControlStb controlStb = new ControlStb(group);

@@ -34,7 +34,7 @@ namespace StbVerwaltung.Network
                 {
                     var contStb = new ControlStb(stbGroupList[i]);
                     var newObj = new ResultObj(SourceType.OT2);
-                    newObj.device = (stbGroupList[i]);
+                    newObj.device = stbGroupList[i];
                     newObj.AddMessage(
                         new ResultMessage(e.Message, 0, MType.Error),
                         StbVerwaltung.Message.Logger.eLoggingType.ERROR);

@@ -87,8 +87,7 @@ namespace StbVerwaltung.Network
             // Every profile the device reports is deleted by name. An empty list deletes nothing.
             foreach (var item in jProgList.jProgList)
             {
-                string str = item.obeliskControlProfile.name;
-                pDevice.DeleteObeliskControlProfiles(url, str);
+                pDevice.DeleteObeliskControlProfiles(url, item.obeliskControlProfile.name);
             }
         }
 
@@ -132,8 +131,7 @@ namespace StbVerwaltung.Network
             {
                 if (devices[i] == false)
                 {         
-                        string jContent = new JLogicalDeviceProfile(i).Json;
-                        pDevice.SetConfigDevices(url, jContent);                     
+                        pDevice.SetConfigDevices(url, new JLogicalDeviceProfile(i).Json);                     
                 }
             }
         }
@@ -348,11 +346,11 @@ namespace StbVerwaltung.Network
             
            
 
-            cData csvObj = new cData();
+            cData ot2Data = new cData();
             try
             {
                 JObeliskControlInfo jObeliskControlInfo = new JObeliskControlInfo(pDevice.GetObeliskControlInfo(url));
-                csvObj.SetDevice(Convert.ToInt32(jObeliskControlInfo.Device));
+                ot2Data.SetDevice(Convert.ToInt32(jObeliskControlInfo.Device));
             }
             catch (Exception ex)
             {
@@ -370,10 +368,10 @@ namespace StbVerwaltung.Network
                 // text is built from them.
                 JObeliskControlProgramList jOPPL = new JObeliskControlProgramList(pDevice.GetObeliskControlProgramsList(url));
                 JProgList jPL = new JProgList(pDevice.GetObeliskControlProfilesList(url));
-                csvObj.GetStbPrograms(jOPPL);
-                csvObj.GetStbProfiles(jPL);
+                ot2Data.GetStbPrograms(jOPPL);
+                ot2Data.GetStbProfiles(jPL);
                 // The built OT2 text is stored on the response's device data, not on this group.
-                response.device.deviceData.ot2FileString = csvObj.SetOT2();
+                response.device.deviceData.ot2FileString = ot2Data.SetOT2();
             }
             catch (Exception ex)
             {
@@ -418,7 +416,7 @@ namespace StbVerwaltung.Network
                 response.globalMsgType = MType.Error;
                 return response;
             }
-            cData csvObj = new cData();
+            cData ot2Data = new cData();
             try
             {
             }
@@ -494,14 +492,14 @@ namespace StbVerwaltung.Network
             Protokol pDevice = new Protokol();
 
             string strStatus;
-            string strIterator;
+            string operatePath;
             try
             {
                 // kanalNr runs from 1 to 4 and indexes the target array from 0; e.g. channel 3
                 // reads slot 2 and switches "Kanal03DauerEin"/"Kanal03DauerAus". A value of 0
                 // means off, 1 means on, and 2 or more hands the relay back to program control.
                 int statusRelays = stbGroup.deviceData.relaysStatusTarget[kanalNr - 1];                
-                strIterator = JTools.GetNameKanal(kanalNr) + "/";
+                operatePath = JTools.GetNameKanal(kanalNr) + "/";
                 JObeliskControlProgramList jocp_list = new JObeliskControlProgramList(pDevice.GetObeliskControlProgramsList(url));
                 if (statusRelays < 2)
                 {
@@ -531,15 +529,15 @@ namespace StbVerwaltung.Network
                 if (statusRelays < 2)
                 {
                     //Relais Status
-                    strIterator += statusRelays.ToString();
+                    operatePath += statusRelays.ToString();
                 }
                 else
                 {
                     //Programmsteuerung
-                    strIterator += "off";
+                    operatePath += "off";
                 }
 
-                strStatus = pDevice.GetObeliskControlOperate(url, strIterator);
+                strStatus = pDevice.GetObeliskControlOperate(url, operatePath);
             }
             catch (Exception ex)
             {
@@ -686,16 +684,14 @@ namespace StbVerwaltung.Network
                 DateTime systemTime = DateTime.ParseExact(controlStb.stbGroup.deviceData.systemInformation.systemTime, "yyyy-MM-ddTHH:mm:sssZ", System.Globalization.CultureInfo.InvariantCulture);
                 // The device's Olson zone id is mapped to a Windows zone so the UTC offset can be
                 // looked up for that device time.
-                TimeZoneInfo tZoneInfo = TimeZoneInfo.FindSystemTimeZoneById(TimeZoneHelper.OlsonTimeZoneToTimeZoneInfo(controlStb.stbGroup.deviceData.timezoneConfiguration.zoneId).Id.ToString());
+                TimeZoneInfo tZoneInfo = TimeZoneInfo.FindSystemTimeZoneById(TimeZoneHelper.OlsonTimeZoneToTimeZoneInfo(controlStb.stbGroup.deviceData.timezoneConfiguration.zoneId).Id);
 
-                bool isDayLightSavingTime = tZoneInfo.IsDaylightSavingTime(systemTime);
                 TimeSpan utcOffset = tZoneInfo.GetUtcOffset(systemTime);
 
                 // The offset is subtracted to turn local device time into UTC; e.g. 12:00 local
                 // with an offset of +02:00 becomes "…T10:00:00Z". A negative offset moves the time
                 // forward.
-                string timeOffset = systemTime.Subtract(utcOffset).ToString("yyyy-MM-ddTHH:mm:ssZ");
-                systemDateTime.systemDate = timeOffset;
+                systemDateTime.systemDate = systemTime.Subtract(utcOffset).ToString("yyyy-MM-ddTHH:mm:ssZ");
                 
                 string json = JsonConvert.SerializeObject(systemDateTime);
                 pDevice.SetSystemDateTime(url, json);
@@ -849,12 +845,12 @@ namespace StbVerwaltung.Network
             ResultObj response = new ResultObj(SourceType.Stb, stbGroup);
             Protokol pDevice = new Protokol();
             string obeliskControlInfo;
-            JObeliskControlInfo jObeliskControlInto;
+            JObeliskControlInfo jObeliskControlInfo;
             try
             {
                 obeliskControlInfo = pDevice.GetObeliskControlInfo(url);
                 // An unreadable info reply becomes an error message like a failed request.
-                jObeliskControlInto = new JObeliskControlInfo(obeliskControlInfo);
+                jObeliskControlInfo = new JObeliskControlInfo(obeliskControlInfo);
             }
             catch (Exception ex)
             {
@@ -863,7 +859,7 @@ namespace StbVerwaltung.Network
                 return response;
             }
 
-            response.device.deviceData.obeliskControlInfo = jObeliskControlInto;
+            response.device.deviceData.obeliskControlInfo = jObeliskControlInfo;
             response.AddMessage(new ResultMessage("ObeliskControlInfo erfolgreich ausgelesen.", 0, MType.OK), Logger.eLoggingType.INFO);
 
             return response;

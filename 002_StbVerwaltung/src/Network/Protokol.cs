@@ -192,7 +192,7 @@ namespace StbVerwaltung.Network
             {
                 Port = -1
             };
-            string host = uriBuilder.Uri.Host.ToString();
+            string host = uriBuilder.Uri.Host;
 
             Ping pingSender = new Ping();
 

@@ -48,9 +48,9 @@ namespace StbVerwaltung.Update
 				
 				// Existing update profiles are removed first so only the new profile remains on
 				// the device.
-				foreach (UpdateProfile selSys in ctrStb.GetUpdateProfiles())
+				foreach (UpdateProfile updateProfile in ctrStb.GetUpdateProfiles())
 				{
-					currentResultObj = ctrStb.DeleteUpdateProfile(selSys.name);
+					currentResultObj = ctrStb.DeleteUpdateProfile(updateProfile.name);
 					// Only the first message of each step is kept; each step must return at least
 					// one message or this throws.
 					resultObj.AddMessage(currentResultObj.messages[0], Logger.eLoggingType.INFO);
