@@ -181,12 +181,12 @@ namespace StbVerwaltung.Helper
                     // so the difference from UtcNow is Unix time.
                     var baseTicks = new DateTime(1970, 1, 1).Ticks;
                     // Ticks are 100 ns, so dividing by 10,000,000 gives whole seconds.
-                    long calcTicks = (DateTime.UtcNow.Ticks - baseTicks) / 10000000; // TimeSpan in Seconds
+                    long nowInSeconds = (DateTime.UtcNow.Ticks - baseTicks) / TimeSpan.TicksPerSecond; // TimeSpan in Seconds
                     long result = 0L;
                     // timeStamp is stored as text of Unix seconds; text that is not a number
                     // throws here.
                     result = Convert.ToInt64(deviceInfo.timeStamp);
-                    long timeSpanResult = calcTicks - result;
+                    long timeSpanResult = nowInSeconds - result;
 
                     // Example: timeout 60, last report 1000, now 1061 gives 61 > 60, so offline.
                     // At exactly 60 the device is still online.
@@ -209,17 +209,17 @@ namespace StbVerwaltung.Helper
                     rootGroup = ChangeDeviceInformation(rootGroup, deviceInfo);
                 }
 
-                foreach (Interface device in deviceInfo.interfaces)
+                foreach (Interface interf in deviceInfo.interfaces)
                 {
                     IPAddress deviceIpAddress;
                     // Only the first address of eth0 is taken, and only an IPv4 address other than
                     // loopback. An interface with an empty address list is skipped.
-                    if (device.name == "eth0" && device.addresses.Count > 0 && IPAddress.TryParse(device.addresses[0], out deviceIpAddress) && deviceIpAddress.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork && deviceIpAddress.ToString() != "127.0.0.1")
+                    if (interf.name == "eth0" && interf.addresses.Count > 0 && IPAddress.TryParse(interf.addresses[0], out deviceIpAddress) && deviceIpAddress.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork && deviceIpAddress.ToString() != "127.0.0.1")
                     {
                         // The displayed address is read from interfaces[1].addresses[0], so the
                         // eth0 address is copied into that slot. At least two interfaces are
                         // expected.
-                        deviceInfo.interfaces[1].addresses[0] = device.addresses[0];
+                        deviceInfo.interfaces[1].addresses[0] = interf.addresses[0];
                         rootGroup = ChangeDeviceInformation(rootGroup, deviceInfo);
                     }
                 }
@@ -333,9 +333,9 @@ namespace StbVerwaltung.Helper
                     newGroup.name = "Neues Gerät " + notifierDevice.serialNo;
                     // The first IPv4 address other than loopback on any interface is kept. The IP
                     // stays unset if there is none.
-                    foreach (var device in notifierDevice.interfaces)
+                    foreach (var interf in notifierDevice.interfaces)
                     {
-                        foreach (string curIpAdress in device.addresses)
+                        foreach (string curIpAdress in interf.addresses)
                         {
                             IPAddress deviceIp;
                             if (IPAddress.TryParse(curIpAdress, out deviceIp) && deviceIp.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork && deviceIp.ToString() != "127.0.0.1")

@@ -16,17 +16,15 @@ namespace StbVerwaltung.Helper
             {
                 using (System.IO.Stream stream = response.GetResponseStream())
                 {
-                    using (System.IO.StreamReader sream = new System.IO.StreamReader(stream))
+                    using (System.IO.StreamReader reader = new System.IO.StreamReader(stream))
                     {
-                        jsonstring = sream.ReadToEnd();
+                        jsonstring = reader.ReadToEnd();
                     }
                 }
             }
             // A non-JSON body or a mismatched shape makes Deserialize throw; HTTP errors already
             // throw from GetResponse.
-            System.Web.Script.Serialization.JavaScriptSerializer serialiser = new System.Web.Script.Serialization.JavaScriptSerializer();
-            GoogleGeoLocation.GeoLocation deserializedResult = serialiser.Deserialize<GoogleGeoLocation.GeoLocation>(jsonstring);
-            return deserializedResult;
+            return new System.Web.Script.Serialization.JavaScriptSerializer().Deserialize<GoogleGeoLocation.GeoLocation>(jsonstring);
         }
 
     }

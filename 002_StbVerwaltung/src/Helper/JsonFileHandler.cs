@@ -17,7 +17,7 @@ namespace StbVerwaltung.Helper
     {
         private static string mainPath = AppDomain.CurrentDomain.BaseDirectory;
         private static StringBuilder _sb = new StringBuilder(); 
-        private static object _sbSync = new object();
+        private static object _devicesJsonSync = new object();
 
         static string pathToProjectJson = mainPath + "project.json";
         static string pathToDevicesJson = mainPath + "devices.json";
@@ -114,15 +114,15 @@ namespace StbVerwaltung.Helper
             bool state = false;
             Devices devicesFromDevicesJson = new Devices();
             Devices devicesFromDevicesJsonNewObject = new Devices();
-            long Ticksls;                       //Declare long variable.
+            long epochTicks;                       //Declare long variable.
             DateTime epochStart = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc); //Set epoch start datetime.       
-            Ticksls = epochStart.Ticks;              //Ticks property of epoch start datetime.                     
+            epochTicks = epochStart.Ticks;              //Ticks property of epoch start datetime.                     
             epochStart = DateTime.UtcNow;               //Get todays date & time in UTC time zone.          
             // Example: 1,700,000,000 seconds after the epoch gives timeStamp "1700000000".
-            long timeStampInSeconds = (epochStart.Ticks - Ticksls) / 10000000;
+            long timeStampInSeconds = (epochStart.Ticks - epochTicks) / TimeSpan.TicksPerSecond;
             // One report at a time reads, changes and writes the file, so concurrent reports
             // neither overwrite each other nor mix their writes.
-            lock (_sbSync)
+            lock (_devicesJsonSync)
             try
             {
                 if (!File.Exists(pathToDevicesJson))
@@ -153,12 +153,11 @@ namespace StbVerwaltung.Helper
                         StbInfoMessage device = devicesFromDevicesJson.devices[i];
                         if (device.serialNo == _stbInfoFromNotifier.serialNo)
                         {
-                            StbInfoMessage _newDeviceInformation = _stbInfoFromNotifier;
                             // The stored time comes from this server, not from the device report.
                             device.timeStamp = timeStampInSeconds.ToString();
                             state = true;
                             //update existing device if sending new messages
-                            foreach (Interface interf in _newDeviceInformation.interfaces)
+                            foreach (Interface interf in _stbInfoFromNotifier.interfaces)
                             {
                                 System.Net.IPAddress deviceIp;
                                 if (interf.name == "eth0" && interf.addresses.Count > 0 && System.Net.IPAddress.TryParse(interf.addresses[0], out deviceIp) && deviceIp.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork && deviceIp.ToString() != "127.0.0.1")

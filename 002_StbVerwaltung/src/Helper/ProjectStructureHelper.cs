@@ -11,11 +11,8 @@ namespace StbVerwaltung.Helper
         /// </summary>
         /// <param name="rootGroup"></param>
         /// <returns></returns>
-        public DatenStb.Group GetAllDevicesFromRootGroupRecursively(DatenStb.Group rootGroup)
+        public DatenStb.Group GetFirstDeviceFromRootGroupRecursively(DatenStb.Group rootGroup)
         {
-            // The object created here is never returned.
-            DatenStb.Group _result = new DatenStb.Group();
-
             // Depth-first search that returns the first node flagged as device, or null if none is
             // found.
             if (rootGroup == null)
@@ -33,7 +30,7 @@ namespace StbVerwaltung.Helper
             // wins.
             for (int i = 0; i < rootGroup.group.Count(); i++)
             {
-                DatenStb.Group temp = GetAllDevicesFromRootGroupRecursively(rootGroup.group[i]);
+                DatenStb.Group temp = GetFirstDeviceFromRootGroupRecursively(rootGroup.group[i]);
                 if (temp != null)
                 {
                     return (temp);
