@@ -611,18 +611,16 @@ namespace StbServiceTool
         }
 
         /// <summary>
-        /// Uses a GET with no body, since req stays null, and returns the device list the reply
-        /// carries.
+        /// Uses a GET with no body and returns the device list the reply carries.
         /// </summary>
         public string TestsupportResetDevices(string url, out List<LogicalDeviceInfo> o)
         {
             string endpoint = "/testsupport/reset-devices";
             string method = "GET";
-            string req = null;
             try
             {
                 HttpRequest request = new HttpRequest();
-                string tmp = request.Send(url + endpoint, method, req);
+                string tmp = request.Send(url + endpoint, method, null);
                 o = JsonConvert.DeserializeObject<List<LogicalDeviceInfo>>(tmp);
                 return tmp;
             }

@@ -58,15 +58,15 @@ namespace Test
             readOt2File(args[0], args[1], args[2]);
             // The raw base64 text in args[1] becomes Ot2Content, while the decoded lines go
             // through ot2StringList.
-            var erorMessage = sendOt2File(args[2], args[3], args[4], args[5], args[1]);
+            var errorMessage = sendOt2File(args[2], args[3], args[4], args[5], args[1]);
 
             // An empty result means success and gives code 0. Any message gives code 3.
-            if (string.IsNullOrEmpty(erorMessage))
+            if (string.IsNullOrEmpty(errorMessage))
             {
                 Console.WriteLine("");
                 Console.WriteLine("--------------------------------------------------");
                 Console.WriteLine("Transfer ot2 file to device...");
-                Console.WriteLine(erorMessage);
+                Console.WriteLine(errorMessage);
                 Console.WriteLine("--------------------------------------------------");
                 Console.WriteLine("+++0+++");
             }
@@ -75,7 +75,7 @@ namespace Test
                 Console.WriteLine("");
                 Console.WriteLine("--------------------------------------------------");
                 Console.WriteLine("Error");
-                Console.WriteLine(erorMessage);
+                Console.WriteLine(errorMessage);
                 Console.WriteLine("--------------------------------------------------");
                 Console.WriteLine("+++3+++");
             }
@@ -93,35 +93,35 @@ namespace Test
 
             // Define device parameters such as ip-address, serial number and ot2 data
             List<Group> lastGroups = new List<Group>();
-            Group prog = new Group();
-            prog.device = true;
-            prog.name = "defaultDevice";
-            prog.deviceData = new Stb();
-            prog.deviceData.IpAdress = ipAdress;
-            prog.deviceData.SerialNumber = serialNumber;
-            prog.deviceData.obeliskControlInfo = new JObeliskControlInfo();
-            prog.deviceData.obeliskControlInfo.Filename = ot2Filename;
-            prog.deviceData.obeliskControlInfo.Ot2Content = content;
+            Group group = new Group();
+            group.device = true;
+            group.name = "defaultDevice";
+            group.deviceData = new Stb();
+            group.deviceData.IpAdress = ipAdress;
+            group.deviceData.SerialNumber = serialNumber;
+            group.deviceData.obeliskControlInfo = new JObeliskControlInfo();
+            group.deviceData.obeliskControlInfo.Filename = ot2Filename;
+            group.deviceData.obeliskControlInfo.Ot2Content = content;
 
             // If any one of the three values is empty, all three fall back to the defaults, so a
             // partly given location is ignored.
             if (String.IsNullOrEmpty(longitude) || String.IsNullOrEmpty(latitude) || String.IsNullOrEmpty(zoneId))
             {
-                prog.deviceData.timezoneConfiguration = new StbVerwaltung.Data.DatenStb.TimezoneConfiguration();
-                prog.deviceData.timezoneConfiguration.longitude = 13.0;
-                prog.deviceData.timezoneConfiguration.latitude = 52.0;
-                prog.deviceData.timezoneConfiguration.zoneId = "Europe/Berlin";
+                group.deviceData.timezoneConfiguration = new StbVerwaltung.Data.DatenStb.TimezoneConfiguration();
+                group.deviceData.timezoneConfiguration.longitude = 13.0;
+                group.deviceData.timezoneConfiguration.latitude = 52.0;
+                group.deviceData.timezoneConfiguration.zoneId = "Europe/Berlin";
             } else
             {
-                prog.deviceData.timezoneConfiguration = new StbVerwaltung.Data.DatenStb.TimezoneConfiguration();
+                group.deviceData.timezoneConfiguration = new StbVerwaltung.Data.DatenStb.TimezoneConfiguration();
                 // The coordinates are read with a dot as decimal separator whatever the culture.
                 // Double.Parse throws FormatException on text it cannot parse. That exception is
                 // not caught here.
-                prog.deviceData.timezoneConfiguration.longitude = Double.Parse(longitude, CultureInfo.InvariantCulture);
-                prog.deviceData.timezoneConfiguration.latitude = Double.Parse(latitude, CultureInfo.InvariantCulture);
-                prog.deviceData.timezoneConfiguration.zoneId = zoneId;
+                group.deviceData.timezoneConfiguration.longitude = Double.Parse(longitude, CultureInfo.InvariantCulture);
+                group.deviceData.timezoneConfiguration.latitude = Double.Parse(latitude, CultureInfo.InvariantCulture);
+                group.deviceData.timezoneConfiguration.zoneId = zoneId;
             }
-            lastGroups.Add(prog);
+            lastGroups.Add(group);
 
 
             // Send command to send group file
